@@ -356,8 +356,8 @@ namespace GeostatisticalLib.Classes
         
             double res = 0;
             int j = 0;
-            double dex = (extent[3] - extent[0]);
-            double dey = (extent[4] - extent[1]);
+            double dex = (extent[2] - extent[0]);
+            double dey = (extent[3] - extent[1]);
             double dez = (extentZ[1] - extentZ[0]);
             // Sums coefficient times basis term over the terms in serie. The coordinates must be
             // normalized the same way as during the fit for the coefficients to apply.

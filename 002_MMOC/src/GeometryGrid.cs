@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
 using System.Runtime.Serialization.Formatters.Binary;
-using ChartDirector;
 namespace MMOC
 {
 	public class GeometryGrid : System.Windows.Forms.PictureBox

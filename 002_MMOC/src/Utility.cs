@@ -513,7 +513,7 @@ namespace MMOC
 
 
 
-                e.InheritedRowStyle.Font, b, e.RowBounds.Location.X + 15,
+                e.InheritedRowStyle.Font ?? ((DataGridView)sender).Font, b, e.RowBounds.Location.X + 15,
 
 
 
