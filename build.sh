@@ -6,6 +6,10 @@
 set -eu
 cd "$(dirname "$0")"
 root=$(pwd)
+mkdir -p stubs/bin # native stand-ins (MMOC.csproj copies them beside the program) and the PATH launchers
+gcc -shared -fPIC -O2 -o stubs/bin/librfft2d.so stubs/rfft2d.c -lm
+gcc -shared -fPIC -O2 -o stubs/bin/libuser32.so stubs/user32.c
+export PATH="$root/stubs/bin:$PATH" # tecplot.exe, notepad.exe, solver.exe, zgp.exe (refinement)
 export MONO_IOMAP=all
 dotnet build MMOC.sln -c Release -nologo -v quiet
 case "${1:-test}" in

@@ -3417,7 +3417,7 @@ namespace MMOC
 			MyDoc.addmeasurement(nn);
             DataRow dr = MeaTable.NewRow();
             dr[0] = MyDoc.getMeasurement(MyDoc.getNumMeasurement() - 1).position.X;
-            dr[1] = MyDoc.getMeasurement(MyDoc.getNumMeasurement() - 1).position.X;
+            dr[1] = MyDoc.getMeasurement(MyDoc.getNumMeasurement() - 1).position.Y;
             measurement me = MyDoc.getMeasurement(MyDoc.getNumMeasurement() - 1);
             for (int i = 0; i < 16; i++)
                 dr[i + 2] = me.Parameter[i];

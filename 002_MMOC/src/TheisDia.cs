@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Data;
-using ChartDirector;
-using WebCab.Libraries.StatisticsDemo;
 namespace MMOC
 {
 	public class TheisDia : System.Windows.Forms.Form

@@ -3,15 +3,12 @@ using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ChartDirector;
 using System.Diagnostics;
 using System.Runtime.Serialization.Formatters.Binary;
 using Microsoft.VisualBasic;
 
 
-using CMMC2000;
 
-using VSAFT2.Forms;
 
 namespace MMOC
 {

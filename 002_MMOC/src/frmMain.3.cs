@@ -528,7 +528,7 @@ namespace MMOC
 
 		private void changeReg()
 		{
-			Microsoft.Win32.RegistryKey remoteKey1 = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.CurrentUser,"");
+			Microsoft.Win32.RegistryKey remoteKey1 = Microsoft.Win32.Registry.CurrentUser;
 			string SubKey = "Software\\MMOC\\FileMRUList";
 			Microsoft.Win32.RegistryKey pKey = remoteKey1.OpenSubKey(SubKey,true);			
             //注册表操作
@@ -657,7 +657,7 @@ namespace MMOC
                 // 1-based "FileN" slot. Index 7 maps to File1.
                 int id = menui.Index - 6;
 
-                Microsoft.Win32.RegistryKey remoteKey1 = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, "");
+                Microsoft.Win32.RegistryKey remoteKey1 = Microsoft.Win32.Registry.CurrentUser;
                 string SubKey = "Software\\MMOC\\FileMRUList";
                 Microsoft.Win32.RegistryKey pKey = remoteKey1.OpenSubKey(SubKey, true);
                 string sPath = (string)pKey.GetValue("File" + id.ToString());

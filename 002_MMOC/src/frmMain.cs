@@ -76,7 +76,7 @@ namespace MMOC
 			MyGrid.Parent = gridPanel;
 
             //字体放大
-            Microsoft.Win32.RegistryKey rr = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, "");
+            Microsoft.Win32.RegistryKey rr = Microsoft.Win32.Registry.CurrentUser;
             string s = "Control Panel\\Desktop\\WindowMetrics";
             Microsoft.Win32.RegistryKey rrk = rr.OpenSubKey(s);
             // AppliedDPI is read from the current user's desktop metrics and cast directly to int.
@@ -225,7 +225,7 @@ namespace MMOC
             Closing += new System.ComponentModel.CancelEventHandler(appClose);
             toolBar.VisibleChanged += new EventHandler(toolbarChange);
             //读取工具条记录
-            Microsoft.Win32.RegistryKey u = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, "");
+            Microsoft.Win32.RegistryKey u = Microsoft.Win32.Registry.CurrentUser;
             string name = "Software\\MMOC\\ToolBar";
             Microsoft.Win32.RegistryKey toolShow = u.OpenSubKey(name);
             string op = null;

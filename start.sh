@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Starts the program as a user would on this host: builds it if needed, seeds Mono's registry with what Windows and an
+# installer provide, puts the stand-ins (stubs/) on PATH, and runs it under Mono (under Xvfb when there is no display).
+set -eu
+cd "$(dirname "$0")"
+root=$(pwd)
+[ -f 002_MMOC/bin/Release/MMOC.exe ] || bash build.sh build
+export MONO_IOMAP=all PATH="$root/stubs/bin:$PATH"
+mkdir -p "$HOME/.config" # %AppData%
+TECPLOT="$root/stubs/bin/tecplot.exe" csharp -e 'var u = Microsoft.Win32.Registry.CurrentUser;
+var k = u.CreateSubKey(@"Control Panel\Desktop\WindowMetrics"); if (k.GetValue("AppliedDPI") == null) k.SetValue("AppliedDPI", 96);
+u.CreateSubKey(@"Software\MMOC\FileMRUList");
+k = u.CreateSubKey(@"Software\MMOC\TECPLOT"); if (k.GetValue("Name") == null) k.SetValue("Name", System.Environment.GetEnvironmentVariable("TECPLOT"));' >/dev/null
+if [ -z "${DISPLAY:-}" ]; then
+  Xvfb :98 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  trap 'kill $! 2>/dev/null' EXIT
+  export DISPLAY=:98; sleep 2
+fi
+cd 002_MMOC/bin/Release
+mono MMOC.exe "$@"
