@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 root=$(pwd)
 [ -f 002_MMOC/bin/Release/MMOC.exe ] || bash build.sh build
 export MONO_IOMAP=all PATH="$root/stubs/bin:$PATH"
-mkdir -p "$HOME/.config" # %AppData%
+mkdir -p "$HOME/.config/Vsaft2" # %AppData% and the data folder an installer leaves there
 TECPLOT="$root/stubs/bin/tecplot.exe" csharp -e 'var u = Microsoft.Win32.Registry.CurrentUser;
 var k = u.CreateSubKey(@"Control Panel\Desktop\WindowMetrics"); if (k.GetValue("AppliedDPI") == null) k.SetValue("AppliedDPI", 96);
 u.CreateSubKey(@"Software\MMOC\FileMRUList");

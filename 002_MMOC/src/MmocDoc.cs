@@ -1570,6 +1570,7 @@ namespace MMOC
             int temp;
             int nx = MyGeo.XNum;
             int ny = MyGeo.YNum;
+            while (Nodes.Count < (nx + 1) * (ny + 1)) Nodes.Add(new Node());
             Element m_e;
             Node m_t;
             m_e = new Element();
