@@ -27,7 +27,8 @@ for t in tests/*/; do
   name=$(basename "$t"); bin="$t/bin/Release"
   [ -f "$bin/$name.dll" ] || continue
   cp -n "$runner"/* "$bin"/ # the runner beside the tests: the program's folder is where the stand-ins sit
-  (cd "$bin" && mono xunit.console.exe "$name.dll" -noshadow -noappdomain -xml "$root/$bin/results.xml") || status=1
+  rm -f "$bin/results.xml"; mkdir -p "$bin/home" # the tests' own HOME: Mono's registry and %AppData% live there
+  (cd "$bin" && HOME="$root/$bin/home" mono xunit.console.exe "$name.dll" -noshadow -noappdomain -xml "$root/$bin/results.xml") || status=1
   p=$(grep -o 'passed="[0-9]*"' "$bin/results.xml" | head -1 | tr -dc 0-9); f=$(grep -o 'failed="[0-9]*"' "$bin/results.xml" | head -1 | tr -dc 0-9)
   passed=$((passed + ${p:-0})); failed=$((failed + ${f:-0}))
 done

@@ -1816,7 +1816,7 @@ namespace MMOC
 		#endregion
 		private void myMouseDown(object sender, MouseEventArgs ex)
 		{
-			string[] SS=new string[]{"Ksx","Ksy","n","Ss","αx","βx","αy","βy","αm","βm","Wcs","Wcv","Dl","Dt","Dm","ρb"};
+			string[] SS=new string[]{"Ksx","Ksy","n","Ss","αx","βx","αy","βy","αm","βm","Wcs","Wcv","Model","Dl","Dt","Dm","ρb"};
 
 			Point p1 =new Point();
 			int nn1,nn2;
@@ -2295,6 +2295,8 @@ namespace MMOC
 								else if(Editsta==13)deleteWell(num);
 								else if(Editsta==14)editWell(num);
 								else if(Editsta==38)editWellDefinition(num);
+								else if(Editsta==15|Editsta==16){push();addObservations(MyDoc.getNode(num-1).ID,null,"OB"+MyDoc.getNode(num-1).ID,CurStress);}
+								else if(Editsta==17)cutObservation(num);
 							}
 						}
 						this.Refresh();
@@ -2383,14 +2385,14 @@ namespace MMOC
 						break;
 					case 24://对某个参数进行逐个赋值和材料类型等
 						p1=getPos(ex.X,ex.Y);
-						if(p1.X>0&p1.Y>0&p1.X<=nn1&p1.Y<=nn2&ModiMatCombo.SelectedIndex!=0)
+						if(p1.X>0&p1.Y>0&p1.X<=nn1&p1.Y<=nn2&ModiMatCombo.SelectedIndex>1)
 						{
 							num=p1.X+(p1.Y-1)*nn1-1;
 							if(MyDoc.isElement(num))
 							{
 								string modi=ModiMatCombo.SelectedItem.ToString();
 								float cPhy=0;
-								int selpro=ModiMatCombo.SelectedIndex-1;
+								int selpro=ModiMatCombo.SelectedIndex-2;
 								if(selpro<12)
                                     cPhy = MyDoc.getElementPro(num, selpro);
                                 else if (selpro == 12)
@@ -2436,7 +2438,7 @@ namespace MMOC
 									panel.Left=ex.X-panel.Width;
 
 								if(MyDoc.selectedPro==-1)proLabel.Text="Zone";
-								else proLabel.Text=SS[ModiMatCombo.SelectedIndex-1];
+								else proLabel.Text=SS[ModiMatCombo.SelectedIndex-2];
 
 								if(MyDoc.selectedPro==-1)
 								{
@@ -3091,6 +3093,7 @@ namespace MMOC
                 MyDoc = (MmocDoc)(bf.Deserialize(str));
                 str.Close();
                 MyDoc.isDirty = false;
+                countObservations();
                 return true;
             }
             catch
@@ -3328,6 +3331,7 @@ namespace MMOC
                     MyDoc.setObservationWell(nstress, MyDoc.getWellCount() - 1, null);
                 }
             }
+            countObservations();
             this.Refresh();
             PlotRiver();
         }
@@ -3351,8 +3355,34 @@ namespace MMOC
                     MyDoc.addObservationWell(nstr, obs);
                 }
             }
+            countObservations();
             this.Refresh();
             PlotRiver();
+        }
+        // Mouse mode 17: the node num stops being an inspection point; the others of the period stay.
+        private void cutObservation(int num)
+        {
+            List<int> obs = new List<int>();
+            List<string> names = new List<string>();
+            bool hit = false;
+            for (int i = 0; i < MyDoc.getWellCount(); i++)
+                if (MyDoc.getWellDefinition(CurStress, i).isObservation)
+                {
+                    if (MyDoc.getWell(i).elementNumber == num) hit = true;
+                    else { obs.Add(MyDoc.getNode(MyDoc.getWell(i).elementNumber - 1).ID); names.Add(MyDoc.getWell(i).name); }
+                }
+            if (!hit) return;
+            push();
+            setObservations(CurStress, obs, names);
+        }
+        // The well and inspection-point counts of the current stress period on their labels.
+        private void countObservations()
+        {
+            int k = 0;
+            for (int i = 0; i < MyDoc.getWellCount(); i++)
+                if (MyDoc.getWellDefinition(CurStress, i).isObservation) k++;
+            numObv.Text = k.ToString();
+            NSoulab.Text = MyDoc.getWellCount().ToString();
         }
 
 		private void deleteWell(int nn)

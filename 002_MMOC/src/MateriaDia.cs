@@ -6,8 +6,8 @@ namespace MMOC
 	// How to modify the material properties: ranman true = random fields, false = by hand (ProDia).
 	public class MateriaDia : System.Windows.Forms.Form
 	{
-		private System.Windows.Forms.RadioButton radioButton1;
-		private System.Windows.Forms.RadioButton radioButton2;
+		protected System.Windows.Forms.RadioButton radioButton1;
+		protected System.Windows.Forms.RadioButton radioButton2;
 		private System.Windows.Forms.Button OKbutton;
 		private System.Windows.Forms.Button Cancelbutton;
 		private System.ComponentModel.Container components = null;

@@ -58,6 +58,7 @@ namespace MMOC
 		public int numMCR;
 		public int nMC;
 		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Button hardDataButton;
 		private List<bool[]> needModi = new List<bool[]>();
 		public bool hasimport;
 		private System.Data.DataTable table;
@@ -180,6 +181,7 @@ namespace MMOC
 			this.MonteCarloCheckBox = new System.Windows.Forms.CheckBox();
 			this.numMC = new System.Windows.Forms.NumericUpDown();
 			this.label2 = new System.Windows.Forms.Label();
+			this.hardDataButton = new System.Windows.Forms.Button();
 			((System.ComponentModel.ISupportInitialize)(this.numMat)).BeginInit();
 			this.groupBox20.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.materiaDataGridView)).BeginInit();
@@ -380,11 +382,21 @@ namespace MMOC
 			this.label2.TabIndex = 68;
 			this.label2.Text = ":Total realization number";
 			// 
+			// hardDataButton
+			// 
+			this.hardDataButton.Location = new System.Drawing.Point(26, 332);
+			this.hardDataButton.Name = "hardDataButton";
+			this.hardDataButton.Size = new System.Drawing.Size(88, 27);
+			this.hardDataButton.TabIndex = 69;
+			this.hardDataButton.Text = "Hard Data";
+			this.hardDataButton.Click += new System.EventHandler(this.hardDataButton_Click);
+			// 
 			// RandomDia
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(7, 17);
 			this.ClientSize = new System.Drawing.Size(843, 411);
 			this.ControlBox = false;
+			this.Controls.Add(this.hardDataButton);
 			this.Controls.Add(this.label2);
 			this.Controls.Add(this.numMC);
 			this.Controls.Add(this.MonteCarloCheckBox);

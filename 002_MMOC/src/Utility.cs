@@ -936,6 +936,7 @@ namespace MMOC
                         // close busy dialog
 
                         dlg.Dispose();
+                        sr1.Close();
 
                         return false;
 

@@ -609,6 +609,7 @@ namespace MMOC
                         if (regKey != null)
                         {
                             pKey.SetValue("File" + j.ToString(), regKey);
+                            menuItem1.MenuItems[6 + i].Text = "&" + j.ToString() + " " + regKey.ToString();
                         }
                     }
 

@@ -1020,6 +1020,19 @@ namespace MMOC
 
             if (ofd.ShowDialog() == DialogResult.OK)
             {
+                // One record a line: node, time, head, fluxx, fluxy, moisture, conc, cflux. Each node's records
+                // go to its observation well of the current stress period (InvObs.dat in an inverse run).
+                var obs = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<obserpoint>>();
+                foreach (string s in File.ReadAllLines(ofd.FileName))
+                {
+                    string[] v = s.Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
+                    if (v.Length < 8) continue;
+                    float[] d = Array.ConvertAll(v, Convert.ToSingle);
+                    int n = (int)d[0];
+                    if (!obs.ContainsKey(n)) obs[n] = new System.Collections.Generic.List<obserpoint>();
+                    obs[n].Add(new obserpoint { time = d[1], head = d[2], fluxx = d[3], fluxy = d[4], moisture = d[5], conc = d[6], cflux = d[7] });
+                }
+                foreach (var o in obs) MyGrid.addObservations(o.Key, o.Value, "OB" + o.Key, MyGrid.CurStress);
                 MyGrid.Refresh();
                 MyGrid.PlotRiver();
             }

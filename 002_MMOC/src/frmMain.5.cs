@@ -274,6 +274,7 @@ namespace MMOC
 		private void menuZoneEle_Click(object sender, System.EventArgs e) { ZoneEle(); }
 		private void menuZoneWin_Click(object sender, System.EventArgs e) { ZoneWin(); }
 		private void menuZoomWin_Click(object sender, System.EventArgs e) { mode(28, "Zooming by Window..."); }
+		private void menuSourceRename_Click(object sender, System.EventArgs e) { mode(14, "Renaming Source/Sink..."); }
 
 		#endregion
 
@@ -475,12 +476,12 @@ namespace MMOC
 
 		private void menuTheisTime_Click(object sender, System.EventArgs e)
 		{
-			new TheisDia(projectName, this, true).ShowDialog();
+			using (TheisDia t = new TheisDia(projectName, this, true)) t.ShowDialog();
 		}
 
 		private void menuTheisDistance_Click(object sender, System.EventArgs e)
 		{
-			new TheisDia(projectName, this, false).ShowDialog();
+			using (TheisDia t = new TheisDia(projectName, this, false)) t.ShowDialog();
 		}
 
 		private void toolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
@@ -496,7 +497,7 @@ namespace MMOC
 			else if (b == ZoomOutButton) MyGrid.zoomOut();
 			else if (b == UndoButton) MyGrid.undoGrid();
 			else if (b == RedoButton) MyGrid.redoGrid();
-			else if (b == EleProButton) ModButton_Click(b, e);
+			else if (b == EleProButton) mode(24, "Editing Property per Element...");
 			// A click on a dropdown button's face runs its first entry.
 			else if (b.DropDownMenu != null) b.DropDownMenu.MenuItems[0].PerformClick();
 		}

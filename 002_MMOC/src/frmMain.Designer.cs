@@ -58,6 +58,7 @@ namespace MMOC
 			this.menuSourceAdd = new MenuItem();
 			this.menuSourceCut = new MenuItem();
 			this.menuSourceEdit = new MenuItem();
+			this.menuSourceRename = new MenuItem();
 			this.menuRiver = new MenuItem();
 			this.menuAddRiver = new MenuItem();
 			this.menuCutRiver = new MenuItem();
@@ -407,7 +408,7 @@ namespace MMOC
 			this.menuBoundCut.Click += new EventHandler(this.menuBoundCut_Click);
 			this.menuBoundEdit.Text = "&Edit";
 			this.menuBoundEdit.Click += new EventHandler(this.menuBoundEdit_Click);
-			this.menuSource.MenuItems.AddRange(new MenuItem[] {this.menuSourceAdd, this.menuSourceCut, this.menuSourceEdit});
+			this.menuSource.MenuItems.AddRange(new MenuItem[] {this.menuSourceAdd, this.menuSourceCut, this.menuSourceEdit, this.menuSourceRename});
 			this.menuSource.Text = "&Source";
 			this.menuSource.Enabled = false;
 			this.menuSourceAdd.Text = "&Add";
@@ -416,6 +417,8 @@ namespace MMOC
 			this.menuSourceCut.Click += new EventHandler(this.menuSourceCut_Click);
 			this.menuSourceEdit.Text = "&Edit";
 			this.menuSourceEdit.Click += new EventHandler(this.menuSourceEdit_Click);
+			this.menuSourceRename.Text = "Re&name";
+			this.menuSourceRename.Click += new EventHandler(this.menuSourceRename_Click);
 			this.menuRiver.MenuItems.AddRange(new MenuItem[] {this.menuAddRiver, this.menuCutRiver, this.menuEditRiver});
 			this.menuRiver.Text = "&River";
 			this.menuRiver.Enabled = false;
@@ -1406,6 +1409,7 @@ namespace MMOC
 		private MenuItem menuSourceAdd;
 		private MenuItem menuSourceCut;
 		private MenuItem menuSourceEdit;
+		private MenuItem menuSourceRename;
 		private MenuItem menuRiver;
 		private MenuItem menuAddRiver;
 		private MenuItem menuCutRiver;

@@ -232,12 +232,11 @@ namespace MMOC
             if (toolShow != null)
             {
                 object obj = toolShow.GetValue("IsShow");
-                // The value is stored as a string, so only the exact text "True" checks the menu
-                // item. A missing key or value leaves it unchecked.
+                // The value is stored as a string ("True" or "False", written by appClose).
                 op = (string)toolShow.GetValue("IsShow");
             }
-            if (op == "True") menuItem17.Checked = true;
-            else menuItem17.Checked = false;
+            // The toolbar follows the saved choice (shown when none is saved yet), so the menu check and the toolbar agree.
+            toolBar.Visible = menuItem17.Checked = op != "False";
 
             //读取之前的正常使用记录
             name = "Software\\MMOC\\FileMRUList";

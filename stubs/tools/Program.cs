@@ -48,7 +48,7 @@ static class Program
 
     static void Solver()
     {
-        string[] grid = Lines("grid.dat"), pr = Lines("problem.dat"), time = Lines("time.dat");
+        string[] grid = Lines("grid.dat"), pr = File.ReadAllLines("problem.dat"), time = Lines("time.dat"); // problem.dat: the title line may be blank
         string[] types = { "Steady State Flow", "Transient Flow", "Steady State Flow & Transient Transport", "Transient Flow & Transient Transport" };
         string[] flows = { "Horizontal Plane", "Vertical Axisymmetric", "Vertical Plane" };
         Console.WriteLine("Solver: " + pr[0].Trim() + (pr[1].Trim() == "0" ? " (inverse run)" : " (forward run)"));

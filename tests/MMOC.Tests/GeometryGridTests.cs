@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static MMOC.Tests.Ui;
 
 namespace MMOC.Tests
 {
@@ -16,11 +17,10 @@ namespace MMOC.Tests
     // Most tests use a 4 x 3 grid of 10 x 5 cells: nodes 1..20 row by row from the bottom left, elements 1..12 likewise.
     public class GeometryGridTests : IDisposable
     {
-        static readonly string AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-        readonly List<Form> forms = new List<Form>();
+                readonly List<Form> forms = new List<Form>();
 
         // The grid with the widgets frmMain hands to Initialize; Click is one left click at model coordinates.
-        class Grid : GeometryGrid
+        internal class Grid : GeometryGrid
         {
             public MenuItem Undo = new MenuItem(), Redo = new MenuItem();
             public Label Wells = new Label(), Measures = new Label();
@@ -71,7 +71,7 @@ namespace MMOC.Tests
         }
 
         // File>New: Initialize, createGeometry, Init, changeMenu -> changeStatus(false) -> initGeometry (frmMain.3.cs:285).
-        Grid NewGrid(int xn = 4, int yn = 3, float xs = 10, float ys = 5)
+        internal Grid NewGrid(int xn = 4, int yn = 3, float xs = 10, float ys = 5)
         {
             Grid g = Open();
             g.createGeometry(xn, yn, xs, ys);
@@ -93,19 +93,6 @@ namespace MMOC.Tests
             g.initundo();
         }
 
-        // Answers the next modal dialog of type T: fill sets its controls, then its OK button is clicked.
-        static void Answer<T>(Action<Form> fill) where T : Form
-        {
-            EventHandler h = null;
-            h = (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (f.Modal && f is T) { Application.Idle -= h; fill(f); f.AcceptButton.PerformClick(); return; }
-            };
-            Application.Idle += h;
-        }
-        static void Set(Form f, string name, string text) => f.Controls.Find(name, true)[0].Text = text;
-        static void Check(Form f, string name) => ((RadioButton)f.Controls.Find(name, true)[0]).Checked = true;
 
         // Boundary mode: bottom edge node 1 to node 5, node 3 picks the side; bcDia gets head 12.5, solute flux 0.3.
         static void AddBottomBoundary(Grid g)
