@@ -274,6 +274,8 @@ namespace MMOC
 		private void menuZoneEle_Click(object sender, System.EventArgs e) { ZoneEle(); }
 		private void menuZoneWin_Click(object sender, System.EventArgs e) { ZoneWin(); }
 		private void menuZoomWin_Click(object sender, System.EventArgs e) { mode(28, "Zooming by Window..."); }
+		private void addMeasureButton_Click(object sender, System.EventArgs e) { mode(29, "Adding Hard Data..."); }
+		private void delMeasureButton_Click(object sender, System.EventArgs e) { mode(30, "Deleting Hard Data..."); }
 		private void menuSourceRename_Click(object sender, System.EventArgs e) { mode(14, "Renaming Source/Sink..."); }
 
 		#endregion

@@ -262,6 +262,8 @@ namespace MMOC
 			this.labelMeasure = new Label();
 			this.groupBox8 = new GroupBox();
 			this.addInsbutton = new Button();
+			this.addMeasureButton = new Button();
+			this.delMeasureButton = new Button();
 			this.delInsbutton = new Button();
 			this.label43 = new Label();
 			this.labelobvNum = new Label();
@@ -1202,7 +1204,7 @@ namespace MMOC
 			this.knText.Validating += new System.ComponentModel.CancelEventHandler(this.knTextValid);
 			this.knText.Validated += new EventHandler(this.knValid);
 			// tabPage9: Observation
-			this.tabPage9.Controls.AddRange(new Control[] {this.MeasuredataGridView, this.label42, this.labelMeasure, this.groupBox8, this.button3, this.OKbutton4});
+			this.tabPage9.Controls.AddRange(new Control[] {this.MeasuredataGridView, this.label42, this.labelMeasure, this.addMeasureButton, this.delMeasureButton, this.groupBox8, this.button3, this.OKbutton4});
 			this.tabPage9.Name = "tabPage9";
 			this.tabPage9.Text = "Observation";
 			this.MeasuredataGridView.AllowUserToAddRows = false;
@@ -1216,8 +1218,18 @@ namespace MMOC
 			this.label42.Text = "Measurements:";
 			this.labelMeasure.Location = new Point(120, 214);
 			this.labelMeasure.Name = "labelMeasure";
-			this.labelMeasure.Size = new Size(80, 16);
+			this.labelMeasure.Size = new Size(36, 16);
 			this.labelMeasure.Text = "0";
+			this.addMeasureButton.Location = new Point(160, 210);
+			this.addMeasureButton.Name = "addMeasureButton";
+			this.addMeasureButton.Size = new Size(60, 23);
+			this.addMeasureButton.Text = "Add";
+			this.addMeasureButton.Click += new EventHandler(this.addMeasureButton_Click);
+			this.delMeasureButton.Location = new Point(226, 210);
+			this.delMeasureButton.Name = "delMeasureButton";
+			this.delMeasureButton.Size = new Size(60, 23);
+			this.delMeasureButton.Text = "Delete";
+			this.delMeasureButton.Click += new EventHandler(this.delMeasureButton_Click);
 			this.groupBox8.Controls.AddRange(new Control[] {this.addInsbutton, this.delInsbutton, this.label43, this.labelobvNum});
 			this.groupBox8.Location = new Point(8, 236);
 			this.groupBox8.Name = "groupBox8";
@@ -1613,6 +1625,8 @@ namespace MMOC
 		private Label labelMeasure;
 		private GroupBox groupBox8;
 		private Button addInsbutton;
+		private Button addMeasureButton;
+		private Button delMeasureButton;
 		private Button delInsbutton;
 		private Label label43;
 		private Label labelobvNum;

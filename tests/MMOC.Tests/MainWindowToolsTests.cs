@@ -198,9 +198,9 @@ namespace MMOC.Tests
             var ini = C<System.ComponentModel.BindingList<initCon>>("iniList");
             Assert.Equal((0f, 2f, 5.5f, 2f, 5.5f, 0f), (ini[10].Head, ini[10].Solute, ini[11].Head, ini[11].Solute, ini[21].Head, ini[22].Head));
 
-            // hard data: a measurement at element 17's centre, its Kx typed into the table (no control enters mode 29)
+            // hard data: a measurement at element 17's centre, its Kx typed into the table
             Page = 8;
-            Grid.ActStaus = 29;
+            Press(f, "addMeasureButton");
             Click(63, 14);
             DataGridView hard = C<DataGridView>("MeasuredataGridView");
             Assert.Equal(new object[] { 65f, 15f, 1f }, C<DataTable>("measureTable").Rows[0].ItemArray.Take(3));
