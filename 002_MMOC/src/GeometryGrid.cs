@@ -1816,7 +1816,7 @@ namespace MMOC
 		#endregion
 		private void myMouseDown(object sender, MouseEventArgs ex)
 		{
-			string[] SS=new string[]{"Ksx","Ksy","n","Ss","αx","βx","αy","βy","αm","βm","Wcs","Wcv","Model","Dl","Dt","Dm","ρb"};
+			string[] SS=new string[]{"Ksx","Ksy","n","Ss","αx","βx","αy","βy","αm","βm","Wcs","Wcv","Model","Dl","Dt","Dm","ρb","Dnapl"};
 
 			Point p1 =new Point();
 			int nn1,nn2;
@@ -1991,7 +1991,7 @@ namespace MMOC
 																		break;
 																	default:
 																		float nn=chval;
-																		MyDoc.setElementPro(kkn,MyDoc.selectedPro,nn);
+																		MyDoc.setElementPro(kkn,MyDoc.selectedPro>12?MyDoc.selectedPro-1:MyDoc.selectedPro,nn);
 																		break;
 																}
 															}
@@ -2448,7 +2448,7 @@ namespace MMOC
                                     proText.Text = Convert.ToString(MyDoc.getidm(num));
 								}
 								else
-                                    proText.Text = Convert.ToString(MyDoc.getElementPro(num, MyDoc.selectedPro));
+                                    proText.Text = Convert.ToString(MyDoc.getElementPro(num, MyDoc.selectedPro > 12 ? MyDoc.selectedPro - 1 : MyDoc.selectedPro));
 
 								panel.Visible=true;
 								proText.Focus();
@@ -4880,7 +4880,7 @@ namespace MMOC
 								}
 
 								push();
-								MyDoc.setElementPro(CurrentEle,MyDoc.selectedPro,nn);
+								MyDoc.setElementPro(CurrentEle,h>12?h-1:h,nn);
 								this.Refresh();
 								PlotRiver();
 								break;

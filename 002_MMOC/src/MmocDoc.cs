@@ -814,7 +814,7 @@ namespace MMOC
                             num = i1 - 1;
                         }
                     }
-                    float c = getElementPro(num, selectedPro);
+                    float c = getElementPro(num, selectedPro > 12 ? selectedPro - 1 : selectedPro);
                     if (log) c = (float)Math.Log(c);
                     // Class number from 1. For example, with min 0, leng 1 and c = 3.5, w is 4.
                     // Values at the top of the range would give layNumber+1, so they are clamped.

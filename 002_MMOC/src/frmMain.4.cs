@@ -810,7 +810,7 @@ namespace MMOC
             // A tracer object is created only the first time selection 2 is used in inverse mode.
             // After that the istrace flag turns it on or off.
             if (comboBox1.SelectedIndex == 2 & MyGrid.inverse
-                    & MyGrid.trace == null)
+                    & MyGrid.trace.tracerRan.Count == 0)
             {
                 MyGrid.trace = new tracerClass(MyGrid.ElementCount, MyGrid.MaterialCount);
             }
