@@ -210,6 +210,7 @@ namespace MMOC.Tests
         public void MaterialsAreCountedColouredZonedAndGivenProperties()
         {
             NewAccepted();
+            C<ComboBox>("comboBox1").SelectedIndex = 3; // transport: the dispersivities follow the model slot
             Press(f, "OKbutton2"); // the Problem page's Next shows the property selector
             Page = 4;
             GeometryGrid g = Grid;
@@ -261,6 +262,22 @@ namespace MMOC.Tests
             Assert.Equal(new[] { 11, 50, 51, 52, 60, 61, 62, 70, 71, 72, 99 }, Enumerable.Range(0, 100).Where(i => k[i] != 1));
             Assert.All(new[] { 50, 61, 72 }, i => Assert.Equal(7f, k[i]));
             Assert.Equal(1f, Pro(1)[11]);
+            // Dl (after the model slot) by polygon, then in the panel: its value, colour, and Dt untouched
+            Get<ComboBox>(g, "ModiMatCombo").SelectedIndex = 15;
+            Answer<MateriaDia>(d => Check(d, "radioButton2"));
+            Answer<ProDia>(d => Check(d, "radioButton2"));
+            Press(f, "ModifyZoneButton");
+            Answer<inputDia>(d => Set(d, "valueText", "3"));
+            Polygon(0, 0, 30, 0, 30, 30, 0, 30);
+            Answer<MateriaDia>(d => Check(d, "radioButton2"));
+            Answer<ProDia>(d => Check(d, "radioButton1"));
+            Press(f, "ModifyZoneButton");
+            Click(15, 15);
+            Assert.Equal(("Dl", "3"), (Get<Label>(g, "proLabel").Text, t.Text));
+            t.Text = "4";
+            typeof(Control).GetMethod("OnKeyDown", Any).Invoke(t, new object[] { new KeyEventArgs(Keys.Return) });
+            Assert.Equal((3f, 4f, 0f), (Pro(12)[0], Pro(12)[11], Pro(13).Max()));
+            Assert.NotEqual(g.MyDoc.getElementColor(99), g.MyDoc.getElementColor(11));
 
             // the legend's levels by a double click on it, the axis label step by one under the column numbers
             g.Refresh();
@@ -318,6 +335,10 @@ namespace MMOC.Tests
             Assert.Equal((0.3f, 0.1f, 0.05f), (Pro(2)[7], Pro(4)[7], Pro(15)[7]));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 1 }, Enumerable.Range(0, 5).Select(i => Grid.MyDoc.getidm(i)));
             Assert.True(C<Button>("DefButton").Enabled);
+            Page = 1;
+            C<ComboBox>("comboBox1").SelectedIndex = 2; // the tracer problem of an inverse run gets a Dnapl content per element
+            Press(f, "OKbutton2");
+            Assert.Equal(100, Get<System.Collections.ArrayList>(Grid.trace, "Dnapl").Count);
         }
 
         [Fact]
