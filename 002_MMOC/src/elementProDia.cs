@@ -12,6 +12,7 @@ namespace MMOC
 		private System.Windows.Forms.Button Cancelbutton;
 		private System.ComponentModel.Container components = null;
 		public float proData;
+		protected bool positive; // intervalDia: the value must be above 0
 		public elementProDia(string propertyName, float current)
 		{
 			InitializeComponent();
@@ -79,7 +80,7 @@ namespace MMOC
 				else
 				{
 					float nn = Convert.ToSingle(valueText.Text);
-					if (nn < 0) throw (new Exception());
+					if (nn < 0 | positive & nn == 0) throw (new Exception());
 					proData = nn;
 				}
 				DialogResult = DialogResult.OK;
