@@ -25,7 +25,7 @@ runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2
 passed=0; failed=0; status=0
 for t in tests/*/; do
   name=$(basename "$t"); bin="$t/bin/Release"
-  [ -f "$bin/$name.dll" ] || continue
+  [ -f "$bin/$name.dll" ] || { echo "$name: no test assembly"; status=1; continue; }
   cp -n "$runner"/* "$bin"/ # the runner beside the tests: the program's folder is where the stand-ins sit
   rm -f "$bin/results.xml"; mkdir -p "$bin/home" # the tests' own HOME: Mono's registry and %AppData% live there
   (cd "$bin" && HOME="$root/$bin/home" mono xunit.console.exe "$name.dll" -noshadow -noappdomain -xml "$root/$bin/results.xml") || status=1

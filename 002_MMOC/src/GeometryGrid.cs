@@ -3352,6 +3352,7 @@ namespace MMOC
                         if (MyDoc.getNode(i).ID == node)
                         { node = i + 1; break; }
                     MyDoc.addWell(node, name);
+                    NSoulab.Text = MyDoc.getWellCount().ToString();
                     MyDoc.addObservationWell(nstr, obs);
                 }
             }
@@ -3375,14 +3376,13 @@ namespace MMOC
             push();
             setObservations(CurStress, obs, names);
         }
-        // The well and inspection-point counts of the current stress period on their labels.
+        // The inspection-point count of the current stress period on its label.
         private void countObservations()
         {
             int k = 0;
             for (int i = 0; i < MyDoc.getWellCount(); i++)
                 if (MyDoc.getWellDefinition(CurStress, i).isObservation) k++;
             numObv.Text = k.ToString();
-            NSoulab.Text = MyDoc.getWellCount().ToString();
         }
 
 		private void deleteWell(int nn)

@@ -936,7 +936,6 @@ namespace MMOC
                         // close busy dialog
 
                         dlg.Dispose();
-                        sr1.Close();
 
                         return false;
 

@@ -33,7 +33,6 @@ namespace MMOC
 		private bool writeDeck()
 		{
 			MyGrid.title = titleText.Text;
-			MyGrid.inverse = inverseradio.Checked;
 			Hashtable t = MyGrid.SimulationTime;
 			put(t, "dt dtmax dtmul tmax", dtText, dtmaxText, dtmulText, tmaxText);
 			if (maxredText.Text.Trim() != "") t["maxRed"] = Convert.ToInt32(maxredText.Text);
@@ -49,7 +48,6 @@ namespace MMOC
 			t["Method"] = radioSSLE.Checked;
 			t["MaxIteration"] = (int)iternum.Value;
 			t["MaxLoop"] = (int)loopnum.Value;
-			t["Solver"] = solvercomboBox.SelectedIndex;
 			Directory.CreateDirectory(projectName);
 			// outputData clears isDirty only when every file is written.
 			isDirty = true;
@@ -327,7 +325,6 @@ namespace MMOC
 			MyGrid.Opitions = t;
 			MyGrid.issteady = k == 0 || k == 2;
 			MyGrid.isTransport = k >= 2;
-			modiMat();
 			isDirty = true;
 		}
 

@@ -3,17 +3,15 @@ using System.Drawing;
 using System.Windows.Forms;
 namespace MMOC
 {
-	// Start-up screen: program name and version; closes itself when the timer ticks.
+	// Start-up screen: program name; closes itself when the timer ticks.
 	public class frmSplash : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Label nameLabel;
-		private System.Windows.Forms.Label versionLabel;
 		private System.Windows.Forms.Timer timer;
 		private System.ComponentModel.IContainer components = null;
 		public frmSplash()
 		{
 			InitializeComponent();
-			versionLabel.Text = "Version " + typeof(frmSplash).Assembly.GetName().Version;
 			timer.Start();
 		}
 		protected override void Dispose(bool disposing)
@@ -26,7 +24,6 @@ namespace MMOC
 		{
 			this.components = new System.ComponentModel.Container();
 			this.nameLabel = new System.Windows.Forms.Label();
-			this.versionLabel = new System.Windows.Forms.Label();
 			this.timer = new System.Windows.Forms.Timer(this.components);
 			this.SuspendLayout();
 			this.nameLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 20F, System.Drawing.FontStyle.Bold);
@@ -35,14 +32,9 @@ namespace MMOC
 			this.nameLabel.Size = new System.Drawing.Size(360, 40);
 			this.nameLabel.Text = "VSAFT2";
 			this.nameLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-			this.versionLabel.Location = new System.Drawing.Point(0, 100);
-			this.versionLabel.Name = "versionLabel";
-			this.versionLabel.Size = new System.Drawing.Size(360, 24);
-			this.versionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			this.timer.Interval = 2000;
 			this.timer.Tick += new System.EventHandler(this.timer_Tick);
 			this.ClientSize = new System.Drawing.Size(360, 160);
-			this.Controls.Add(this.versionLabel);
 			this.Controls.Add(this.nameLabel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			this.Name = "frmSplash";

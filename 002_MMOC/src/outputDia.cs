@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 namespace MMOC
 {
@@ -10,12 +9,9 @@ namespace MMOC
 	public class outputDia : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.TextBox outputText;
-		private System.Windows.Forms.Button Stopbutton;
 		private System.Windows.Forms.Button Closebutton;
 		private System.ComponentModel.Container components = null;
 		private string dir;
-		private Process proc;
-		private volatile bool stopped;
 		public outputDia(string workingDirectory)
 		{
 			dir = workingDirectory;
@@ -30,7 +26,6 @@ namespace MMOC
 		private void InitializeComponent()
 		{
 			this.outputText = new System.Windows.Forms.TextBox();
-			this.Stopbutton = new System.Windows.Forms.Button();
 			this.Closebutton = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			this.outputText.Font = new System.Drawing.Font("Courier New", 9F);
@@ -41,11 +36,6 @@ namespace MMOC
 			this.outputText.ScrollBars = System.Windows.Forms.ScrollBars.Both;
 			this.outputText.Size = new System.Drawing.Size(560, 360);
 			this.outputText.WordWrap = false;
-			this.Stopbutton.Location = new System.Drawing.Point(388, 384);
-			this.Stopbutton.Name = "Stopbutton";
-			this.Stopbutton.Size = new System.Drawing.Size(80, 24);
-			this.Stopbutton.Text = "Stop";
-			this.Stopbutton.Click += new System.EventHandler(this.Stopbutton_Click);
 			this.Closebutton.Location = new System.Drawing.Point(492, 384);
 			this.Closebutton.Name = "Closebutton";
 			this.Closebutton.Size = new System.Drawing.Size(80, 24);
@@ -53,33 +43,25 @@ namespace MMOC
 			this.Closebutton.Click += new System.EventHandler(this.Closebutton_Click);
 			this.ClientSize = new System.Drawing.Size(584, 420);
 			this.Controls.Add(this.Closebutton);
-			this.Controls.Add(this.Stopbutton);
 			this.Controls.Add(this.outputText);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
 			this.MaximizeBox = false;
 			this.Name = "outputDia";
 			this.Text = "Running " + dir;
 			this.Load += new System.EventHandler(this.outputDia_Load);
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.outputDia_FormClosing);
 			this.ResumeLayout(false);
-		}
-		private void outputDia_Load(object sender, System.EventArgs e)
-		{
-			Thread t = new Thread(Run);
-			t.IsBackground = true;
-			t.Start();
 		}
 		// Reads iCMMC and nReals, then for each realization puts its material file in as
 		// material.dat (iCMMC 2: Monte_Carlo_Realizations\materialNNN.dat, 1: CM_material.dat,
 		// 0: material.dat is already there) and runs the solver to its end.
-		private void Run()
+		private void outputDia_Load(object sender, System.EventArgs e)
 		{
 			try
 			{
 				string[] lines = File.ReadAllLines(dir + "\\iMC_frmMain-outputDia.dat");
 				int iCMMC = int.Parse(lines[0].Trim().Split(' ')[0]);
 				int nReals = int.Parse(lines[1].Trim().Split(' ')[0]);
-				for (int r = 1; r <= nReals && !stopped; r++)
+				for (int r = 1; r <= nReals; r++)
 				{
 					if (iCMMC == 2)
 					{
@@ -93,14 +75,11 @@ namespace MMOC
 					start.CreateNoWindow = true;
 					start.RedirectStandardOutput = true;
 					start.WorkingDirectory = dir;
-					proc = new Process();
-					proc.StartInfo = start;
-					proc.OutputDataReceived += (s, a) => { if (a.Data != null) Append(a.Data); };
-					proc.Start();
-					proc.BeginOutputReadLine();
+					Process proc = Process.Start(start);
+					outputText.AppendText(proc.StandardOutput.ReadToEnd());
 					proc.WaitForExit();
 				}
-				Append(stopped ? "Stopped." : "Finished.");
+				Append("Finished.");
 			}
 			catch (Exception ex)
 			{
@@ -109,22 +88,11 @@ namespace MMOC
 		}
 		private void Append(string line)
 		{
-			if (IsHandleCreated && !IsDisposed)
-				BeginInvoke(new MethodInvoker(delegate { outputText.AppendText(line + Environment.NewLine); }));
-		}
-		private void Stopbutton_Click(object sender, System.EventArgs e)
-		{
-			stopped = true;
-			try { if (proc != null && !proc.HasExited) proc.Kill(); }
-			catch (InvalidOperationException) { }
+			outputText.AppendText(line + Environment.NewLine);
 		}
 		private void Closebutton_Click(object sender, System.EventArgs e)
 		{
 			Close();
-		}
-		private void outputDia_FormClosing(object sender, FormClosingEventArgs e)
-		{
-			Stopbutton_Click(sender, e);
 		}
 	}
 }

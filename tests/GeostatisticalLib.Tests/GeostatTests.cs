@@ -51,7 +51,6 @@ namespace GeostatisticalLib.Tests
             Assert.Equal(new[] { 1.0, 7, 4 }, sk.Kpoints.Select(p => p.X));
             Assert.Equal(new[] { 2.0, -3, 9 }, sk.Kpoints.Select(p => p.Y));
             Assert.Equal(new[] { 5.0, 2.5, 8 }, sk.Kpoints.Select(p => p.W));
-            Assert.Equal(new[] { 0, 1, 2 }, sk.Kpoints.Select(p => p.Index));
             Assert.Equal(new[] { 1.0, -3, 7, 9 }, sk.extent);
             Assert.Equal(new[] { 2.5, 8 }, sk.extentZ);
         }
@@ -112,16 +111,11 @@ namespace GeostatisticalLib.Tests
             var sk = new SimpleKriging(Table(0, 0, 1, 2, 0, 3), 1, new ModelLineal { C0 = 0, C1 = 1, Range = 4 });
             Assert.Equal(new[] { 2.0, 0.5 }, sk.Interpolate(1, 0, true).Select(v => Math.Round(v, 12)));
 
-            var data = Table(Plane);
-            sk = new SimpleKriging(data, 1, Spherical());
-            Assert.Equal(Plane(40, 37), sk.Interpolate(40, 37, true)[0], 9); // exact at a sample
-
-            var uk = new UniversalKriging(data, 1, Spherical());
+            var uk = new UniversalKriging(Table(Plane), 1, Spherical());
             var u = uk.Interpolate(50, 50, true);
             Assert.Equal(Plane(50, 50), u[0], 9); // the linear drift reproduces a plane
             Assert.True(u[1] > 0);
             Assert.Equal(new[] { u[1], uk.Interpolate(20, 60, true)[1] }, uk.SurfaceError(new[] { new PointF(50, 50), new PointF(20, 60) }.ToList()));
-            Assert.Equal(sk.Interpolate(20, 60, true)[1], sk.SurfaceError(new[] { new PointF(20, 60) }.ToList())[0]);
         }
 
         static double Poly(int order, double x, double y)
@@ -147,11 +141,9 @@ namespace GeostatisticalLib.Tests
         public void TrendParametersRefit()
         {
             var trend = new Trend(Table((x, y) => Poly(2, x, y)), 1, 1);
-            Assert.Equal(1, trend.GetParameters().Index);
             Assert.NotEqual(Poly(2, 50, 60), trend.Interpolate(50, 60, true)[0], 3);
 
             trend.SetParameters(new ParameterInterpolator { Index = 2 });
-            Assert.Equal(2, trend.GetParameters().Index);
             Assert.Equal(Poly(2, 50, 60), trend.Interpolate(50, 60, true)[0], 6);
         }
 

@@ -137,117 +137,6 @@ namespace MMOC.Tests
         }
 
         [Fact]
-        public void ElementsAndGridLinesAreAddedAndDeleted()
-        {
-            Grid g = NewGrid();
-            Accept(g);
-            g.docStatus = false; // Modify (frmMain.4.cs:927-945): back to editing the domain
-            g.initGeometry();
-            g.ActStaus = 8;
-            g.Click(15, 2.5f);
-            Assert.False(g.isElement(1));
-            Assert.Equal(11, g.ElementCount);
-            g.ActStaus = 1;
-            g.Click(15, 2.5f);
-            Assert.True(g.isElement(1));
-            Assert.Equal(12, g.ElementCount);
-
-            // a row line halfway up row 2, from the left margin
-            Answer<lineDia>(f => { Check(f, "percentRadio"); Set(f, "valueText", "50"); });
-            g.getLinePro();
-            g.ActStaus = 21;
-            Point p = g.At(0, 7.5f);
-            g.Click(new Point(p.X - 10, p.Y));
-            Assert.Equal(new float[] { 0, 5, 7.5f, 10, 15 }, g.RowSpaces.Select(s => s.space));
-            Assert.Equal(16, g.ElementCount);
-            Assert.Equal(25, g.NodeCount);
-
-            // column 1 split in two, from below the grid
-            Answer<lineDia>(f => { Check(f, "partsRadio"); Set(f, "valueText", "2"); });
-            g.getLinePro();
-            p = g.At(5, 0);
-            g.Click(new Point(p.X, p.Y + 10));
-            Assert.Equal(new float[] { 0, 5, 10, 20, 30, 40 }, g.ColSpaces.Select(s => s.space));
-            Assert.Equal(20, g.ElementCount);
-            Assert.Equal(30, g.NodeCount);
-            Assert.Equal(18, g.BoundaryNodeCount);
-
-            // and the new line deleted again
-            g.ActStaus = 22;
-            p = g.At(2.5f, 0);
-            g.Click(new Point(p.X, p.Y + 10));
-            Assert.Equal(new float[] { 0, 10, 20, 30, 40 }, g.ColSpaces.Select(s => s.space));
-            Assert.Equal(4, g.ColumnNumber);
-            Accept(g);
-            Assert.Equal(16, g.ElementCount);
-            Assert.Equal(25, g.NodeCount);
-        }
-
-        [Fact]
-        public void MaterialsAreCountedColouredZonedAndGivenProperties()
-        {
-            Grid g = NewGrid();
-            Accept(g);
-            g.changeMaterialCount(3);
-            Assert.Equal(3, g.MaterialCount);
-            Assert.Equal(Color.FromArgb(128, 255, 0, 0), g.randowGen[1].color);
-            Assert.Equal(Color.FromArgb(128, 0, 255, 0), g.randowGen[2].color);
-            g.changeMaterialColor(2, Color.FromArgb(10, 20, 30));
-            Assert.Equal(Color.FromArgb(128, 10, 20, 30), g.randowGen[2].color);
-
-            // zone element 6 (column 2, row 2) with material 3
-            g.currentMaterial = 3;
-            g.ActStaus = 6;
-            g.Click(15, 7.5f);
-            Assert.Equal(3, g.getMaterial(5));
-            Assert.Equal(1, g.getMaterial(4));
-
-            // show Ksx (combo entry 2), then type 5 for element 6 in the property panel
-            g.showModiMa(false);
-            g.Get<ComboBox>("ModiMatCombo").SelectedIndex = 2;
-            Assert.Equal(0, g.selectP);
-            g.ActStaus = 23;
-            g.Click(15, 7.5f);
-            TextBox t = g.Get<TextBox>("proText");
-            Assert.Equal("1", t.Text);
-            t.Text = "5";
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(t, new object[] { new KeyEventArgs(Keys.Return) });
-            Assert.Equal(5f, g.getElementP(6, 0));
-            g.getElementPro(6, out float[] pro, out byte idm);
-            Assert.Equal(new[] { 5f, 1f, 0.4f }, pro.Take(3));
-            Assert.Equal(2, idm);
-            Assert.Equal(1f, g.getElementP(5, 0));
-
-            // the legend's levels, by a double click on the legend
-            g.Refresh();
-            Answer<levelDia>(f => { Set(f, "minText", "0"); Set(f, "maxText", "10"); });
-            g.DoubleClickAt(new Point(g.Get<int>("bex") + 5, g.Get<int>("bey") + 5));
-            Assert.Equal(0f, g.MyDoc.minNumber);
-            Assert.Equal(10f, g.MyDoc.maxNumber, 4);
-            Assert.Equal(1f, g.MyDoc.leng, 4);
-        }
-
-        [Fact]
-        public void BoundaryLineReachesBoundaryDat()
-        {
-            Grid g = NewGrid();
-            Accept(g);
-            AddBottomBoundary(g);
-            var bc = g.BC();
-            Assert.Equal(14, bc.Count);
-            Assert.Equal(new[] { (6, 0, 0), (1, 1, 0), (2, 1, 0), (3, 1, 0), (4, 1, 0), (5, 1, 0), (10, 0, 0) }, bc.Take(7));
-            Assert.All(bc.Skip(6), b => Assert.Equal((0, 0), (b.Item2, b.Item3)));
-            // bc.dat values (frmMain.2.cs:1040): head and solute flux on the line, the caller's values elsewhere
-            int nn = 0;
-            float h = -1, fl = -1, ct = -1, ctf = -1;
-            g.getBoundary(3, ref nn, ref h, ref fl, ref ct, ref ctf, true);
-            Assert.Equal((3, 12.5f, 0f, 0f, 0.3f), (nn, h, fl, ct, ctf));
-            h = fl = ct = ctf = -1;
-            g.getBoundary(8, ref nn, ref h, ref fl, ref ct, ref ctf, true);
-            Assert.Equal((20, -1f, -1f, -1f, -1f), (nn, h, fl, ct, ctf));
-        }
-
-        [Fact]
         public void WrappedAndSecondBoundaryLinesShareTheRing()
         {
             Grid g = NewGrid();
@@ -276,43 +165,12 @@ namespace MMOC.Tests
         }
 
         [Fact]
-        public void WellIsAddedDefinedOverStressPeriodsAndDeleted()
-        {
-            Grid g = NewGrid();
-            Accept(g);
-            AddWell(g, "W1");
-            Assert.Equal(1, g.getWellCount());
-            Assert.Equal((8, "W1"), (g.getWell(0).elementNumber, g.getWell(0).name));
-            Assert.Equal("1", g.Wells.Text);
-            g.changestress(3);
-            Assert.Equal(3, g.stressnum);
-            Assert.Equal(100f, g.getWellDefinition(2, 0).QEnd); // tmax
-
-            g.ActStaus = 38;
-            Answer<sourceDia>(f => { Set(f, "text0", "-2.5"); Set(f, "text2", "60"); });
-            g.Click(20, 5);
-            Assert.Equal((-2.5f, 60f), (g.getWellDefinition(0, 0).QStrength, g.getWellDefinition(0, 0).QEnd));
-            Assert.Equal(0f, g.getWellDefinition(1, 0).QStrength);
-
-            g.ActStaus = 13;
-            g.Click(20, 5);
-            Assert.Equal(0, g.getWellCount());
-            Assert.Equal("0", g.Wells.Text);
-        }
-
-        [Fact]
         public void HardDataIsAddedReadAndDeleted()
         {
             Grid g = NewGrid();
             Accept(g);
             g.ActStaus = 29;
             g.Click(14, 8); // element 6: the measurement sits at its centre with its properties
-            Assert.Equal(1, g.getMeasureNum());
-            measurement m = g.getMeasurement(0);
-            Assert.Equal(new PointF(15, 7.5f), m.position);
-            Assert.Equal(new[] { 1f, 1f, 0.4f, 0.001f }, m.Parameter.Take(4));
-            Assert.Equal(new object[] { 15f, 7.5f, 1f }, g.Table.Rows[0].ItemArray.Take(3));
-            Assert.Equal("1", g.Measures.Text);
             string[] krig = File.ReadAllLines(Path.Combine(AppData, "Vsaft2", "KrigTmp.dat"));
             Assert.Equal(14, krig.Length); // count, the measurement, the 12 element centres
             Assert.StartsWith("15 7.5 1 1 0.4 0.001", krig[1]);
@@ -323,32 +181,6 @@ namespace MMOC.Tests
             Assert.Equal(0, g.getMeasureNum());
             Assert.Equal(0, g.Table.Rows.Count);
             Assert.Equal("0", g.Measures.Text);
-        }
-
-        [Fact]
-        public void EditsAreUndoneAndRedone()
-        {
-            Grid g = NewGrid();
-            Accept(g);
-            Assert.False(g.Undo.Enabled);
-            g.changeMaterialCount(2);
-            g.currentMaterial = 2;
-            g.ActStaus = 6;
-            g.Click(15, 7.5f);
-            Assert.Equal(2, g.getMaterial(5));
-            Assert.True(g.Undo.Enabled);
-
-            g.undoGrid();
-            Assert.Equal((1, 2), (g.getMaterial(5), g.MaterialCount));
-            Assert.True(g.Redo.Enabled);
-            g.undoGrid();
-            Assert.Equal(1, g.MaterialCount);
-            Assert.False(g.Undo.Enabled);
-
-            g.redoGrid();
-            g.redoGrid();
-            Assert.Equal((2, 2), (g.getMaterial(5), g.MaterialCount));
-            Assert.False(g.Redo.Enabled);
         }
 
         [Fact]

@@ -328,6 +328,7 @@ namespace MMOC.Tests
             Press(f, "ImportButton");
             Assert.Equal("Number of elements doesn't match your model.  \n Do you want to proceed?", said);
             Assert.Equal(float.Parse(mat[0].Split(' ')[0]), Pro(0)[0]);
+            file = Path.Combine(dir, "mat100.dat"); // the declined file stays open (Utility.importRandomMat)
             File.WriteAllLines(file, lines(100));
             AnswerFile(file);
             Press(f, "ImportButton");

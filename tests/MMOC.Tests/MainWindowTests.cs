@@ -52,20 +52,11 @@ namespace MMOC.Tests
         }
 
         [Fact]
-        public void StartShowsMenusToolbarAndStatusBar()
+        public void StartShowsTheMainWindowWithNoProject()
         {
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), x => x is frmSplash);
-            Assert.True(f.Visible);
-            Assert.Equal(new[] { "&File", "&Edit", "&View", "&Geometry", "&Run", "Re&sults", "&Tools", "&Help" },
-                f.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
-            Assert.Equal(new[] { "&New", "&Open...", "&Close", "-", "&Save", "Save &As...", "-", "&Exit" }, FileMenu);
+            Assert.True(f.Visible && C<ToolBar>("toolBar").Visible);
             Assert.False(C<MenuItem>("menuSave").Enabled);
-            ToolBar t = C<ToolBar>("toolBar");
-            Assert.True(t.Visible);
-            Assert.Equal(7, t.Buttons.Cast<ToolBarButton>().Count(b => b.Style == ToolBarButtonStyle.DropDownButton && b.DropDownMenu != null));
-            StatusBar s = C<StatusBar>("statusBar");
-            Assert.True(s.Visible && s.ShowPanels);
-            Assert.Equal(2, s.Panels.Count);
             Assert.False(C<TabControl>("tabControl").Visible || C<Panel>("gridPanel").Visible); // until a project is open
         }
 

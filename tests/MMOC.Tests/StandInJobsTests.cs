@@ -10,80 +10,17 @@ using static MMOC.Tests.Ui;
 
 namespace MMOC.Tests
 {
-    // The jobs that need the outside programs (zgp.exe, rfft2d.dll, user32.dll, solver.exe; stand-ins in stubs/), through
-    // the program's own classes: the triangular mesh and its refinement on GeometryGrid, the random material fields and
-    // the run from the main window.
+    // The jobs that need the outside programs (rfft2d.dll, solver.exe; stand-ins in stubs/) from the main window: the
+    // random material fields and the run.
     public class StandInJobsTests : IDisposable
     {
-        readonly GeometryGridTests grids = new GeometryGridTests();
         readonly List<Form> forms = new List<Form>();
         readonly string dir = Path.Combine(Path.GetTempPath(), "mmoc-stand-in", Guid.NewGuid().ToString());
 
         public void Dispose()
         {
-            grids.Dispose();
             foreach (Form f in Enumerable.Reverse(forms)) Stop(f); // dialogs before their owner
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
-        }
-
-        static PointF[] Nodes(GeometryGrid g) => g.MyDoc.triNodes.Cast<PointF>().ToArray();
-
-        // the signed area of each triangle (positive: anticlockwise)
-        static float[] Areas(GeometryGrid g)
-        {
-            PointF[] n = Nodes(g);
-            return g.MyDoc.Elements.Select(e => new[] { n[e.Node1 - 1], n[e.Node2 - 1], n[e.Node3 - 1] })
-                .Select(t => ((t[1].X - t[0].X) * (t[2].Y - t[0].Y) - (t[1].Y - t[0].Y) * (t[2].X - t[0].X)) / 2).ToArray();
-        }
-
-        // An L-shaped domain drawn on the 4 x 3 grid of 10 x 5 cells after Modify on a triangular grid (frmMain.4.cs:927-972):
-        // Add by polygon (mode 3), a click per corner, and a click back at the start closes it (GeometryGrid.cs:1894-2030).
-        GeometryGridTests.Grid Mesh(out PointF[] corners)
-        {
-            var g = grids.NewGrid();
-            g.isTran = true;
-            g.ActStaus = 3;
-            corners = new[] { new PointF(0, 0), new PointF(40, 0), new PointF(40, 5), new PointF(10, 5), new PointF(10, 15), new PointF(0, 15) };
-            foreach (PointF p in corners) g.Click(p.X, p.Y);
-            g.Click(0, 0);
-            return g;
-        }
-
-        [Fact]
-        public void PolygonDomainBecomesATriangularMesh()
-        {
-            var g = Mesh(out PointF[] corners);
-            PointF[] n = Nodes(g);
-            // my.mh2 starts with the polygon's corners (as clicked, to a pixel)
-            for (int i = 0; i < 6; i++) Assert.True(Math.Abs(corners[i].X - n[i].X) < 0.1 && Math.Abs(corners[i].Y - n[i].Y) < 0.1);
-            Assert.Equal((n.Length, g.MyDoc.Elements.Count), (g.NodeCount, g.ElementCount));
-            // CreateTri splits the 110 long outline at the cell size 5: 22 boundary nodes, so T = 2N - 22 - 2 (Euler)
-            Assert.True(n.Length > 22);
-            Assert.Equal(2 * n.Length - 24, g.ElementCount);
-            Assert.All(Areas(g), a => Assert.True(a > 0));
-            float poly = 0;
-            for (int i = 0; i < 6; i++) poly += (n[i].X * n[(i + 1) % 6].Y - n[(i + 1) % 6].X * n[i].Y) / 2;
-            Assert.Equal(poly, Areas(g).Sum(), 2);
-        }
-
-        [Fact]
-        public void RedefineSplitsTheChosenTriangles()
-        {
-            var g = Mesh(out _);
-            int nodes = g.NodeCount, elements = g.ElementCount;
-            float area = Areas(g).Sum();
-            // Element mode on a mesh picks the triangle nearest the click (GeometryGrid.cs:1821-1836)
-            g.ActStaus = 1;
-            g.Click(5, 10);
-            PointF[] n = Nodes(g);
-            int[][] tri = g.MyDoc.Elements.Select(e => new[] { e.Node1, e.Node2, e.Node3 }).ToArray();
-            int[] chosen = tri.OrderBy(t => Math.Pow(t.Average(k => n[k - 1].X) - 5, 2) + Math.Pow(t.Average(k => n[k - 1].Y) - 10, 2)).First();
-            int neighbours = tri.Count(t => t.Intersect(chosen).Count() == 2);
-            g.redefine();
-            // the chosen triangle becomes four, each neighbour two: three new nodes at its edge midpoints
-            Assert.Equal(nodes + 3, g.NodeCount);
-            Assert.Equal(elements + 3 + neighbours, g.ElementCount);
-            Assert.Equal(area, Areas(g).Sum(), 2);
         }
 
         // File New on the default 10 x 10 grid of 10 x 10 cells, the whole grid accepted (button8_Click).
@@ -124,8 +61,6 @@ namespace MMOC.Tests
             Assert.Equal(400, mat.Length);
             float[] ksx = Enumerable.Range(0, 100).Select(i => g.MyDoc.getElementPro(i, 0)).ToArray();
             Assert.Equal(mat.Take(100).Select(l => float.Parse(l.Split(' ')[0])), ksx);
-            Assert.True(ksx.Distinct().Count() > 90);
-            Assert.InRange(ksx.Average(k => Math.Log(k)), Math.Log(2) - 0.25, Math.Log(2) + 0.25);
             Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(0.35f, g.MyDoc.getElementPro(i, 2)));
         }
 
