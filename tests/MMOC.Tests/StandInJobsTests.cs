@@ -130,6 +130,42 @@ namespace MMOC.Tests
         }
 
         [Fact]
+        public void ConditionalMeanHonoursTheHardData()
+        {
+            frmMain f = NewProject();
+            GeometryGrid g = Get<GeometryGrid>(f, "MyGrid");
+            // hard data clicked at elements 11 and 13 (mode 29): each sits at its element's centre, (15, 15) and (35, 15),
+            // with the element's properties: Ksx 1
+            Get<TabControl>(f, "tabControl").SelectedIndex = 8; // Hard Data
+            Press(f, "addMeasureButton");
+            float r = Get<float>(g, "Oratio"), ox = Get<float>(g, "Ox"), oy = Get<float>(g, "Oy");
+            foreach (float x in new[] { 15f, 35f })
+            {
+                var e = new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(ox + x * r), (int)Math.Round(oy - 15 * r), 0);
+                Call(g, "OnMouseDown", e);
+                Call(g, "OnMouseUp", e);
+            }
+            Assert.Equal(new[] { new PointF(15, 15), new PointF(35, 15) }, new[] { g.getMeasurement(0).position, g.getMeasurement(1).position });
+            // Ksx log-normal about 2, correlated over a cell, and Conditional Mean
+            Answer<RandomDia>(d =>
+            {
+                forms.Add(d);
+                Check(d, "HeteButton");
+                var t = Get<System.Data.DataTable>(d, "MaterialTable");
+                t.Rows[0]["Mean(ln)"] = (float)Math.Log(2);
+                t.Rows[0]["Variance(ln)"] = 0.5f;
+                t.Rows[0]["X Correlation Scale"] = t.Rows[0]["Y Correlation Scale"] = 10f;
+                ((CheckBox)d.Controls.Find("krigingCheckBox", true)[0]).Checked = true;
+                Press(d, "button1");
+            });
+            Menu(f, "MenuMatModi");
+            float[] ksx = Enumerable.Range(0, 100).Select(i => g.MyDoc.getElementPro(i, 0)).ToArray();
+            Assert.Equal((1f, 1f), (ksx[11], ksx[13])); // the measured values
+            Assert.InRange(ksx[12], 1.01f, 1.99f); // between them
+            Assert.Equal(2, ksx[99], 4); // far off: the zone mean
+        }
+
+        [Fact]
         public void RunSolvesEachRealizationWithItsMaterialFile()
         {
             frmMain f = NewProject();
