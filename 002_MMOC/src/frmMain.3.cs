@@ -716,6 +716,7 @@ namespace MMOC
 				titleText.Text = MyGrid.title;
 				tabControl.Visible = true;
                 gridPanel.Visible = true;
+				MyGrid.Init();
 				MyGrid.isZoneChanged = false;
 				MyGrid.Cursor = Cursors.Default;
 				numericZones.Value = Nmaterial;

@@ -21,7 +21,14 @@ namespace MMOC
 		[STAThread]
 		static void Main()
 		{
+			Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(showException);
 			Application.Run(new frmMain());
+		}
+
+		// An exception a handler lets through is shown, as the code's own catch blocks do, and the program goes on.
+		static void showException(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			MessageBox.Show(e.Exception.ToString());
 		}
 
 		#region Document
@@ -93,6 +100,12 @@ namespace MMOC
 			measureTable.Rows.Clear();
 			timeLevelTable.Rows.Clear();
 			MyGrid.River.Clear();
+			titleText.Text = "";
+			// A new dialog takes its defaults again: the river values are static.
+			RiverD.Dispose();
+			RiverD = new RiverDia();
+			RiverDia.tin.Clear();
+			RiverDia.Qin.Clear();
 			projectName = "";
 			tabControl.Visible = gridPanel.Visible = false;
 			foreach (MenuItem m in new MenuItem[] { menuClose, menuItem27, menuSave, menuItem3, menuItem5, menuItem24, menuZoom,

@@ -63,17 +63,15 @@ namespace MMOC
             MeasuredataGridView.RowPostPaint +=new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(Utility.RowPostPaint);
             outputTimeDataGridView.RowPostPaint += new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(Utility.RowPostPaint);
             iniView.RowPostPaint += new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(Utility.RowPostPaint);
-            // Columns are generated from the initCon binding, so the DataSource must be set before
-            // the headers are renamed by index.
+            // Columns are generated from the initCon binding, and again whenever Mono binds anew (as
+            // when the page is first shown), so the headers are renamed by index once a binding completes.
+            iniView.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(iniViewBound);
             iniView.DataSource = iniList;
-            iniView.Columns[0].HeaderText="Pressure Head";
-            iniView.Columns[1].HeaderText="Flux";
-            iniView.Columns[2].HeaderText = "Conc.";
-            iniView.Columns[3].HeaderText = "SoluteFlux";
-            // The second column (Flux) stays bound but hidden.
-            iniView.Columns[1].Visible = false;
 
 			MyGrid.Parent = gridPanel;
+            // The blank document takes the grid of the page-0 controls, so that they change nothing
+            // before a project is open (Mono validates them when the window closes).
+            MyGrid.createGeometry((int)colNum.Value, (int)rowNum.Value, Convert.ToSingle(colText.Text), Convert.ToSingle(rowText.Text));
 
             //字体放大
             Microsoft.Win32.RegistryKey rr = Microsoft.Win32.Registry.CurrentUser;
@@ -309,6 +307,16 @@ namespace MMOC
                     if (r != null) r.Close();
                 }
             }
+
+        private void iniViewBound(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            iniView.Columns[0].HeaderText="Pressure Head";
+            iniView.Columns[1].HeaderText="Flux";
+            iniView.Columns[2].HeaderText = "Conc.";
+            iniView.Columns[3].HeaderText = "SoluteFlux";
+            // The second column (Flux) stays bound but hidden.
+            iniView.Columns[1].Visible = false;
+        }
 
 		/// <summary>
 		/// 清理所有正在使用的资源。

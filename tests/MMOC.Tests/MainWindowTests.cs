@@ -15,7 +15,7 @@ namespace MMOC.Tests
     public class MainWindowTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "mmoc-main", Guid.NewGuid().ToString());
-        readonly frmMain f;
+        frmMain f;
 
         public MainWindowTests()
         {
@@ -171,6 +171,23 @@ namespace MMOC.Tests
                 C<ComboBox>("solvercomboBox").SelectedIndex, C<RadioButton>("radioButton2").Checked, C<NumericUpDown>("iternum").Value,
                 C<NumericUpDown>("loopnum").Value));
             Assert.Equal(new object[] { 10f, 20f }, C<DataTable>("timeLevelTable").Rows.Cast<DataRow>().Select(r => r[0]));
+        }
+
+        [Fact]
+        public void OpenedFlowProjectIsDrawn()
+        {
+            NewAccepted();
+            C<NumericUpDown>("numericZones").Value = 3; // opening draws the zones before the grid is sized
+            C<TextBox>("tolText").Text = "0.001";
+            DefineMaterials();
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuSave");
+            Stop(f);
+            f = Start(); // Open as the first job of a new start
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuOpen");
+            Application.DoEvents();
+            Assert.True(Grid.Width > 0 && Grid.Height > 0);
         }
 
         [Fact]
