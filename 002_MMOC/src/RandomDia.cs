@@ -842,8 +842,9 @@ namespace MMOC
 					e.Row["Mean"]=m;e.Row["Variance"]=v;
 				}
 			}
-			// Changes are committed immediately, so the table keeps no pending row versions.
-			MaterialTable.AcceptChanges();
+			// Changes are committed once the grid has finished its edit, so the table keeps no
+			// pending row versions (committing during the edit throws under Mono).
+			BeginInvoke(new MethodInvoker(MaterialTable.AcceptChanges));
 			MaterialTable.ColumnChanged+=new DataColumnChangeEventHandler(ValueChanged);
 		}
 

@@ -55,6 +55,15 @@ namespace MMOC
                 return;
             }
 
+            // A changed zoning gets its random fields from the material dialog first (Random
+            // clears isZoneChanged on OK); a cancelled dialog writes nothing.
+            if (iImportMaterial == 0 && MyGrid.isZoneChanged)
+            {
+                Random();
+                if (MyGrid.isZoneChanged)
+                    return;
+            }
+
             StreamWriter w = null;
             try
             {
@@ -901,8 +910,6 @@ namespace MMOC
                     for (int i = 0; i < 16; i++)
                         MyGrid.setMaterial_3(materialp, i);
 
-                    // The K plot reads materialpro, not materialp, so the values in it are those
-                    // from before the per-material selection and the inverse mean step.
                     if (iCMMC == 2) filename = pgn + "\\Monte_Carlo_Realizations\\k_plot" + (iReals).ToString("D3") + ".dat";
                     else if (iCMMC == 1) filename = pgn + "\\CM_k_plot.dat";
                     else filename = pgn + "\\k_plot.dat";
@@ -913,7 +920,7 @@ namespace MMOC
                     foreach (PointF p in centers)
                     {
                         i1 = i1 + 1;
-                        w.WriteLine(p.X.ToString() + " " + p.Y.ToString() + " " + materialpro[0, i1 - 1].ToString());
+                        w.WriteLine(p.X.ToString() + " " + p.Y.ToString() + " " + materialp[0, i1 - 1].ToString());
                     }
                     w.Close();
 

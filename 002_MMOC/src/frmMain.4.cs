@@ -55,6 +55,7 @@ namespace MMOC
 				// application data.
 				mpath += @"\Vsaft2";
                 MyGrid.isZoneChanged = false;
+                iImportMaterial = 0;
                 // The dialog's generator settings are stored before reading, so the kriging check
                 // further down sees this run's choices.
                 MyGrid.randowGen = ran3.Gen;
@@ -566,6 +567,7 @@ namespace MMOC
 				if(Utility.importRandomMat(this,ofd.FileName,ref fMat,ref mMat,MyGrid.ElementCount))
 				{
 					MyGrid.setMaterial(fMat,mMat);
+					iImportMaterial = 1;
 					modiMat();
                     // The define button is enabled only for inverse runs.
                     if (MyGrid.inverse)

@@ -419,5 +419,58 @@ namespace MMOC.Tests
             // periods, no pulse; per period the sources with a strength: node, Q, C, Q start, Q end, C start, C end, name
             Assert.Equal(new[] { "3", "0", "2", "36 -2.5 0 10 60 0 100 P1", "20 4 0 0 100 0 100 W3", "0", "0" }, Deck("sources.dat"));
         }
+
+        [Fact]
+        public void SaveGivesANewZoningItsFieldsFirst()
+        {
+            NewAccepted(); // Accept zones the grid; no material dialog has run
+            C<TextBox>("tolText").Text = "0.001";
+            bool asked = false;
+            Answer<RandomDia>(d => { asked = true; Press(d, "button1"); });
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuSave");
+            Assert.True(asked);
+            Assert.True(File.Exists(Path.Combine(dir, "p.vsaft2")));
+        }
+
+        [Fact]
+        public void SaveWritesTheImportedMaterials()
+        {
+            NewAccepted();
+            DefineAndSave();
+            string file = Path.Combine(dir, "mat.dat");
+            File.WriteAllLines(file, new[] { "100" }.Concat(Enumerable.Range(1, 100).Select(i => i + " 2 0.3 0.001"))
+                .Concat(Enumerable.Repeat("0.1 0 0.1 0 1", 100)).Concat(Enumerable.Repeat("0.5 0.1 0.4 0.05", 200)));
+            Page = 4;
+            AnswerFile(file);
+            Press(f, "ImportButton");
+            Menu(f, "menuSave");
+            Assert.Equal(Enumerable.Range(1, 100).Select(i => i + " 2 0.3 0.001"), Deck("material.dat").Skip(1).Take(100));
+            Assert.Equal(Enumerable.Range(1, 100).Select(i => (float)i), Pro(0)); // the grid keeps them
+        }
+
+        [Fact]
+        public void KPlotHoldsEachElementsOwnK()
+        {
+            NewAccepted();
+            Page = 4;
+            C<NumericUpDown>("numericZones").Value = 2;
+            C<NumericUpDown>("materialNum").Value = 2;
+            Press(f, "zoneElebutton");
+            Click(5, 5); // element 0 in zone 2, Ksx 5; zone 1 keeps Ksx 1
+            Answer<RandomDia>(d =>
+            {
+                Get<NumericUpDown>(d, "numMat").Value = 2;
+                Get<DataTable>(d, "MaterialTable").Rows[0]["Mean(ln)"] = (float)Math.Log(5);
+                Press(d, "button1");
+            });
+            Menu(f, "MenuMatModi");
+            C<TextBox>("tolText").Text = "0.001";
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuSave");
+            string[] k = Deck("k_plot.dat").Skip(2).Select(l => l.Split(' ')[2]).ToArray();
+            Assert.Equal(Deck("material.dat").Skip(1).Take(100).Select(l => l.Split(' ')[0]), k);
+            Assert.NotEqual(k[0], k[1]);
+        }
     }
 }
