@@ -3365,16 +3365,26 @@ namespace MMOC
         {
             List<int> obs = new List<int>();
             List<string> names = new List<string>();
-            bool hit = false;
+            int hit = -1;
             for (int i = 0; i < MyDoc.getWellCount(); i++)
                 if (MyDoc.getWellDefinition(CurStress, i).isObservation)
                 {
-                    if (MyDoc.getWell(i).elementNumber == num) hit = true;
+                    if (MyDoc.getWell(i).elementNumber == num) hit = i;
                     else { obs.Add(MyDoc.getNode(MyDoc.getWell(i).elementNumber - 1).ID); names.Add(MyDoc.getWell(i).name); }
                 }
-            if (!hit) return;
+            if (hit < 0) return;
             push();
             setObservations(CurStress, obs, names);
+            // A well with no rates and no inspection point in any period was the point's alone: it goes too.
+            for (int j = 0; j < MyDoc.stressCount; j++)
+            {
+                WellDefinition w = MyDoc.getWellDefinition(j, hit);
+                if (w.isObservation || w.QStrength != 0 || w.CStrength != 0) return;
+            }
+            MyDoc.deleteWell(hit);
+            NSoulab.Text = MyDoc.getWellCount().ToString();
+            this.Refresh();
+            PlotRiver();
         }
         // The inspection-point count of the current stress period on its label.
         private void countObservations()

@@ -1020,19 +1020,39 @@ namespace MMOC
 
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                // One record a line: node, time, head, fluxx, fluxy, moisture, conc, cflux. Each node's records
-                // go to its observation well of the current stress period (InvObs.dat in an inverse run).
-                var obs = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<obserpoint>>();
-                foreach (string s in File.ReadAllLines(ofd.FileName))
+                // InvObs.dat as Save writes it: per stress period a "period count" line, then count records of node ID,
+                // well name, time, head, fluxx, fluxy, moisture, conc and cflux. Each node's records go to its
+                // inspection point of that period.
+                StreamReader sr = File.OpenText(ofd.FileName);
+                string readin;
+                while ((readin = sr.ReadLine()) != null)
                 {
-                    string[] v = s.Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
-                    if (v.Length < 8) continue;
-                    float[] d = Array.ConvertAll(v, Convert.ToSingle);
-                    int n = (int)d[0];
-                    if (!obs.ContainsKey(n)) obs[n] = new System.Collections.Generic.List<obserpoint>();
-                    obs[n].Add(new obserpoint { time = d[1], head = d[2], fluxx = d[3], fluxy = d[4], moisture = d[5], conc = d[6], cflux = d[7] });
+                    string[] v = readin.Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
+                    int nstr = Convert.ToInt32(v[0]) - 1;
+                    int node = 0;
+                    System.Collections.Generic.List<obserpoint> obs = null;
+                    for (int i = Convert.ToInt32(v[1]); i > 0; i--)
+                    {
+                        string[] d = sr.ReadLine().Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
+                        int k = d.Length - 7;
+                        obserpoint o = new obserpoint();
+                        o.time = Convert.ToSingle(d[k]);
+                        o.head = Convert.ToSingle(d[k + 1]);
+                        o.fluxx = Convert.ToSingle(d[k + 2]);
+                        o.fluxy = Convert.ToSingle(d[k + 3]);
+                        o.moisture = Convert.ToSingle(d[k + 4]);
+                        o.conc = Convert.ToSingle(d[k + 5]);
+                        o.cflux = Convert.ToSingle(d[k + 6]);
+                        if (obs == null || Convert.ToInt32(d[0]) != node)
+                        {
+                            node = Convert.ToInt32(d[0]);
+                            obs = new System.Collections.Generic.List<obserpoint>();
+                            MyGrid.addObservations(node, obs, string.Join(" ", d, 1, k - 1), nstr);
+                        }
+                        obs.Add(o);
+                    }
                 }
-                foreach (var o in obs) MyGrid.addObservations(o.Key, o.Value, "OB" + o.Key, MyGrid.CurStress);
+                sr.Close();
                 MyGrid.Refresh();
                 MyGrid.PlotRiver();
             }

@@ -394,6 +394,15 @@ namespace MMOC
 		private void totalStressnum_ValueChanged(object sender, EventArgs e)
 		{
 			if ((int)totalStressnum.Value != MyGrid.stressnum) MyGrid.changestress((int)totalStressnum.Value);
+			curStressnum.Maximum = totalStressnum.Value;
+		}
+
+		// The stress period whose wells and inspection points the grid shows and edits.
+		private void curStressnum_ValueChanged(object sender, EventArgs e)
+		{
+			MyGrid.CurStress = (int)curStressnum.Value - 1;
+			MyGrid.Refresh();
+			MyGrid.PlotRiver();
 		}
 
 		private void forwardradio_CheckedChanged(object sender, EventArgs e)

@@ -235,6 +235,8 @@ namespace MMOC
 			this.editSourcebutton = new Button();
 			this.label32 = new Label();
 			this.totalStressnum = new NumericUpDown();
+			this.label47 = new Label();
+			this.curStressnum = new NumericUpDown();
 			this.OKbutton5 = new Button();
 			this.label33 = new Label();
 			this.solvercomboBox = new ComboBox();
@@ -292,6 +294,7 @@ namespace MMOC
 			((System.ComponentModel.ISupportInitialize)(this.numericZones)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.materialNum)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.totalStressnum)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.curStressnum)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.iternum)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.loopnum)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.MeasuredataGridView)).BeginInit();
@@ -1076,7 +1079,7 @@ namespace MMOC
 			this.OKbutton7.Text = "Next >";
 			this.OKbutton7.Click += new EventHandler(this.OKbutton7_Click);
 			// tabPage7: Source
-			this.tabPage7.Controls.AddRange(new Control[] {this.label31, this.Nsourcelabel, this.addSourcebutton, this.deleteSourcebutton, this.editSourcebutton, this.label32, this.totalStressnum, this.OKbutton5});
+			this.tabPage7.Controls.AddRange(new Control[] {this.label31, this.Nsourcelabel, this.addSourcebutton, this.deleteSourcebutton, this.editSourcebutton, this.label32, this.totalStressnum, this.label47, this.curStressnum, this.OKbutton5});
 			this.tabPage7.Name = "tabPage7";
 			this.tabPage7.Text = "Source";
 			this.label31.Location = new Point(8, 12);
@@ -1106,10 +1109,23 @@ namespace MMOC
 			this.label32.Size = new Size(110, 16);
 			this.label32.Text = "Stress periods";
 			this.totalStressnum.Maximum = 100000;
+			this.totalStressnum.Minimum = 1;
+			this.totalStressnum.Value = 1;
 			this.totalStressnum.Location = new Point(120, 68);
 			this.totalStressnum.Name = "totalStressnum";
 			this.totalStressnum.Size = new Size(80, 20);
 			this.totalStressnum.ValueChanged += new EventHandler(this.totalStressnum_ValueChanged);
+			this.label47.Location = new Point(8, 96);
+			this.label47.Name = "label47";
+			this.label47.Size = new Size(110, 16);
+			this.label47.Text = "Current period";
+			this.curStressnum.Maximum = 1;
+			this.curStressnum.Minimum = 1;
+			this.curStressnum.Value = 1;
+			this.curStressnum.Location = new Point(120, 94);
+			this.curStressnum.Name = "curStressnum";
+			this.curStressnum.Size = new Size(80, 20);
+			this.curStressnum.ValueChanged += new EventHandler(this.curStressnum_ValueChanged);
 			this.OKbutton5.Location = new Point(210, 314);
 			this.OKbutton5.Name = "OKbutton5";
 			this.OKbutton5.Size = new Size(75, 23);
@@ -1344,6 +1360,7 @@ namespace MMOC
 			((System.ComponentModel.ISupportInitialize)(this.numericZones)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.materialNum)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.totalStressnum)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.curStressnum)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.iternum)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.loopnum)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.MeasuredataGridView)).EndInit();
@@ -1598,6 +1615,8 @@ namespace MMOC
 		private Button editSourcebutton;
 		private Label label32;
 		private NumericUpDown totalStressnum;
+		private Label label47;
+		private NumericUpDown curStressnum;
 		private Button OKbutton5;
 		private Label label33;
 		private ComboBox solvercomboBox;

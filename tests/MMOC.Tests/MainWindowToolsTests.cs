@@ -106,25 +106,23 @@ namespace MMOC.Tests
             Click(80, 10); // node 20
             Assert.Equal(("3", "3"), (C<Label>("labelobvNum").Text, C<Label>("Nsourcelabel").Text));
             Press(f, "delInsbutton");
-            Click(50, 50); // node 61 is no point any more; its well stays
+            Click(50, 50); // node 61 is no point any more, nor its well
             Click(60, 60); // no point there: nothing changes
-            Assert.Equal(("2", "3"), (C<Label>("labelobvNum").Text, C<Label>("Nsourcelabel").Text));
+            Assert.Equal(("2", "2"), (C<Label>("labelobvNum").Text, C<Label>("Nsourcelabel").Text));
 
-            // Results > Observation Data: records of node 36 (a point already) and node 100 (a new one)
-            string obs = Prj("obs.dat");
-            File.WriteAllLines(obs, new[] { "36 1 9.5 0.1 0 0.3 0 0", "100 1.5 8 0 0.2 0.3 1.5 0.01", "36 2 9.25 0.1 0 0.3 0 0" });
+            // Results > Observation Data: another project's InvObs.dat, two periods, of node 36 (a point already) and 100 (new)
+            C<NumericUpDown>("totalStressnum").Value = 2;
+            string obs = Prj("obs.dat"), rec = "{0,12}{1,41}" + string.Concat(Enumerable.Range(2, 7).Select(i => "{" + i + ",20:0.0000000000e+00}"));
+            File.WriteAllLines(obs, new[] { string.Format("{0,12}{1,12}", 1, 3), string.Format(rec, 36, "OB36", 1, 9.5, 0.1, 0, 0.3, 0, 0),
+                string.Format(rec, 36, "OB36", 2, 9.25, 0.1, 0, 0.3, 0, 0), string.Format(rec, 100, "W100", 1.5, 8, 0, 0.2, 0.3, 1.5, 0.01),
+                string.Format("{0,12}{1,12}", 2, 1), string.Format(rec, 100, "W100", 3, 7, 0, 0, 0, 0, 0) });
             AnswerFile(obs);
             Menu(f, "menuObserve");
-            Assert.Equal(("3", "4"), (C<Label>("labelobvNum").Text, C<Label>("Nsourcelabel").Text));
+            Assert.Equal(("3", "3"), (C<Label>("labelobvNum").Text, C<Label>("Nsourcelabel").Text));
 
             DefineAndSave();
-            Assert.Equal(new[] { "1 3", "36 OB36", "20 OB20", "100 OB100" }, Deck("obwell.dat").Select(l => string.Join(" ", l)));
-            string[][] inv = Deck("InvObs.dat");
-            Assert.Equal(new[] { "1", "3" }, inv[0]);
-            Assert.Equal(new[] { "36", "OB36", "36", "OB36", "100", "OB100" }, inv.Skip(1).SelectMany(l => l.Take(2)));
-            Assert.Equal(new[] { 1f, 9.5f, 0.1f, 0, 0.3f, 0, 0 }, inv[1].Skip(2).Select(float.Parse));
-            Assert.Equal(new[] { 2f, 9.25f }, inv[2].Skip(2).Take(2).Select(float.Parse));
-            Assert.Equal(new[] { 1.5f, 8, 0, 0.2f, 0.3f, 1.5f, 0.01f }, inv[3].Skip(2).Select(float.Parse));
+            Assert.Equal(new[] { "1 3", "36 OB36", "20 OB20", "100 W100", "2 1", "100 W100" }, Deck("obwell.dat").Select(l => string.Join(" ", l)));
+            Assert.Equal(File.ReadAllLines(obs), File.ReadAllLines(Path.Combine(dir, "p", "InvObs.dat")));
         }
 
         [Fact]
@@ -363,6 +361,22 @@ namespace MMOC.Tests
             Assert.Equal(26, C<TabControl>("tabControl").Top);
             f.Close();
             Assert.Equal("True", k.GetValue("IsShow"));
+        }
+
+        [Fact]
+        public void SourcePageSelectsTheStressPeriodTheGridEdits()
+        {
+            NewAccepted();
+            NumericUpDown total = C<NumericUpDown>("totalStressnum"), current = C<NumericUpDown>("curStressnum");
+            total.Value = 2;
+            current.Value = 2;
+            Menu(f, "menuFlowIns"); // Geometry > Inspect > Add Flow
+            Click(20, 30); // node 36, a point of period 2
+            DefineAndSave();
+            Assert.Equal(new[] { "1 0", "2 1", "36 OB36" }, Deck("obwell.dat").Select(l => string.Join(" ", l)));
+            total.Value = 1; // the current period follows
+            Click(80, 10); // node 20, a point of period 1
+            Assert.Equal((1m, "1"), (current.Value, C<Label>("labelobvNum").Text));
         }
     }
 }
