@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 
@@ -492,6 +493,13 @@ namespace MMOC
 				try { Process.Start("notepad.exe", "\"" + projectName + "\\log.txt\""); }
 				catch (Exception ex) { MessageBox.Show(ex.ToString()); }
 			}
+			else if (b == PrintButton)
+			{
+				PrintDialog d = new PrintDialog();
+				d.Document = new PrintDocument();
+				d.Document.PrintPage += new PrintPageEventHandler(printGrid);
+				if (d.ShowDialog() == DialogResult.OK) d.Document.Print();
+			}
 			else if (b == ZoomInButton) MyGrid.zoomIn();
 			else if (b == ZoomOutButton) MyGrid.zoomOut();
 			else if (b == UndoButton) MyGrid.undoGrid();
@@ -499,6 +507,15 @@ namespace MMOC
 			else if (b == EleProButton) mode(24, "Editing Property per Element...");
 			// A click on a dropdown button's face runs its first entry.
 			else if (b.DropDownMenu != null) b.DropDownMenu.MenuItems[0].PerformClick();
+		}
+
+		// The drawing as the grid shows it, within the page margins.
+		private void printGrid(object sender, PrintPageEventArgs e)
+		{
+			Bitmap m = new Bitmap(MyGrid.Width, MyGrid.Height);
+			MyGrid.DrawToBitmap(m, new Rectangle(0, 0, m.Width, m.Height));
+			float s = Math.Min((float)e.MarginBounds.Width / m.Width, (float)e.MarginBounds.Height / m.Height);
+			e.Graphics.DrawImage(m, e.MarginBounds.X, e.MarginBounds.Y, m.Width * s, m.Height * s);
 		}
 
 		#endregion

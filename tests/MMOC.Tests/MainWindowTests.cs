@@ -245,5 +245,20 @@ namespace MMOC.Tests
             Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
             Assert.Null(Mru(1));
         }
+
+        [Fact]
+        public void PrintButtonPrintsTheDrawing()
+        {
+            NewAccepted();
+            string ps = Path.Combine(dir, "grid.ps");
+            // the print dialog (Mono's own form) answered OK with Print to file ticked, then the file named
+            Answer<Form>(d => Get<CheckBox>(Get<PrintDialog>(d, "owner"), "chkbox_print").Checked = true);
+            AnswerFile(ps);
+            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(C<ToolBar>("toolBar"), new object[] { new ToolBarButtonClickEventArgs(C<ToolBarButton>("PrintButton")) });
+            string[] l = File.ReadAllLines(ps);
+            Assert.StartsWith("%!PS", l[0]);
+            Assert.Contains("%%Pages: 1", l);
+        }
     }
 }
