@@ -2,9 +2,9 @@
    arguments) in the folder of its input files. Reads KrigIndex.dat (conditioning index; realization
    NNN) and tmpNNN (output name; property count; dx; dy; nx; ny; per property: covariance type, X and
    Y correlation scales, seed, flag -1 for zero variance, ln mean, ln variance). Writes the output
-   file: blocks of nx*ny lines, line k of block b holding properties 4b..4b+3 of cell k (x fastest,
-   cell (i, j) centred at ((i + 1/2) dx, (j + 1/2) dy) as the element centres are), each exp of its
-   ln value Y. Correlation over the scales: type 9 (Bell-shaped) exp(-(x/sx)^2 - (y/sy)^2); type 6
+   file: blocks of nx*ny lines, line k of block b holding properties 4b..4b+3 of cell k in fields of
+   10 (x fastest, cell (i, j) centred at ((i + 1/2) dx, (j + 1/2) dy) as the element centres are),
+   each exp of its ln value Y. Correlation over the scales: type 9 (Bell-shaped) exp(-(x/sx)^2 - (y/sy)^2); type 6
    (Exponential) exp(-|x|/sx - |y|/sy), and so type 5 (Telis), whose formula the program does not
    give. g is a standard normal field from the seed with that correlation (separable: each axis
    multiplied by the Cholesky factor of its cells' correlation).
@@ -12,7 +12,8 @@
      index 1 (conditional mean): Y = the simple kriging estimate from the measurements in KrigTmp.dat
        (count; per measurement X, Y (its element's centre) and its 16 plain property values; then
        every element centre), kriged as ln values about the ln mean with the property's covariance.
-       Also writes ResidualVariance.dat: the simple kriging variance of ln Ksx at each element centre.
+       Also writes ResidualVariance.dat: the simple kriging variance of ln Ksx at each element centre (each cell
+       without KrigTmp.dat).
      index 2 (conditional realization): Y = the index 0 field plus the kriged difference between the
        ln measured values and that field at the measurements' cells.
    Without KrigTmp.dat or measurements index 1 gives exp(mean), index 2 the index 0 field; flag -1
@@ -137,19 +138,20 @@ void RFG_FFT(void)
     f = fopen(name, "w");
     for (p = 0; p + 3 < np; p += 4)
         for (k = 0; k < nc; k++)
-            fprintf(f, "%.7g %.7g %.7g %.7g\n", v[p * nc + k], v[(p + 1) * nc + k], v[(p + 2) * nc + k], v[(p + 3) * nc + k]);
+            fprintf(f, "%-10.7g %-10.7g %-10.7g %.7g\n", v[p * nc + k], v[(p + 1) * nc + k], v[(p + 2) * nc + k], v[(p + 3) * nc + k]);
     fclose(f);
     free(v);
     free(g);
-    if (ki == 1 && kf)
+    if (ki == 1)
     {
-        /* simple kriging variance var0 - c' K^-1 c, K = L L' (Cholesky) */
+        /* simple kriging variance var0 - c' K^-1 c, K = L L' (Cholesky); var0 at every cell without KrigTmp.dat */
         FILE *o = fopen("ResidualVariance.dat", "w");
+        for (k = 0; !kf && k < nc; k++) fprintf(o, "%.7g\n", var0);
         for (i = 0; i < n; i++)
             for (j = 0; j <= i; j++)
                 L[i * n + j] = var0 * cor(mx[i] - mx[j], xs0, t0) * cor(my[i] - my[j], ys0, t0) + (i == j) * 1e-10 * var0;
         if (var0 > 0) chol(L, n);
-        while (fscanf(kf, "%lf %lf", &x, &y) == 2)
+        while (kf && fscanf(kf, "%lf %lf", &x, &y) == 2)
         {
             double r = var0;
             for (i = 0; i < n && var0 > 0; i++)

@@ -667,6 +667,8 @@ namespace MMOC
 			int count=MyDoc.materialCenters().Count;
 			for(int i=0;i<count;i++)
 			{
+				if(MyDoc.isTrangle)MyDoc.setElementPro(i,kk,elementPro[kk,i]);
+				else
 				for(int j=0;j<col*row;j++)
 					if(MyDoc.getElementID(j)==i+1)
 					{
@@ -696,7 +698,7 @@ namespace MMOC
 					{
 						for(int j=0;j<16;j++)
 							MyDoc.setElementPro(i,j,ranmat[j,i]);
-						trace.setDnapl(i,ranmat[16,i]);
+						if(ineed[16])trace.setDnapl(i,ranmat[16,i]);
 						MyDoc.setidm(i,(byte)MyDoc.randomPro[mt-1].model);
 					}
 				}
@@ -3387,7 +3389,7 @@ namespace MMOC
             PlotRiver();
         }
         // The inspection-point count of the current stress period on its label.
-        private void countObservations()
+        public void countObservations()
         {
             int k = 0;
             for (int i = 0; i < MyDoc.getWellCount(); i++)

@@ -334,11 +334,23 @@ namespace MMOC
         /// <summary>
         /// Returns the centre of every group cell, taken from Colcenters and Rowcenters, whose
         /// sample element is drawn. The sample is the element just before each closing material
-        /// line, at row c1[I] and column c0[II].
+        /// line, at row c1[I] and column c0[II]. A triangular mesh gives the centre of every
+        /// triangle.
         /// </summary>
         public List<PointF> materialCenters()
         {
             List<PointF> c = new List<PointF>();
+            if (isTrangle)
+            {
+                for (int i = 0; i < elementCount; i++)
+                {
+                    PointF p4 = (PointF)triNodes[Elements[i].Node1 - 1];
+                    PointF p2 = (PointF)triNodes[Elements[i].Node2 - 1];
+                    PointF p3 = (PointF)triNodes[Elements[i].Node3 - 1];
+                    c.Add(new PointF((p4.X + p2.X + p3.X) / 3f, (p4.Y + p2.Y + p3.Y) / 3f));
+                }
+                return c;
+            }
             List<int> c0 = new List<int>();
             List<int> c1 = new List<int>();
             List<float> cc=Colcenters();

@@ -500,6 +500,7 @@ namespace MMOC
 			dataTextColumn.DataPropertyName="Random Seed";
 			materiaDataGridView.Columns.Add(dataTextColumn);
 			DataGridViewComboBoxColumn dataComboColumn=new DataGridViewComboBoxColumn();
+			dataComboColumn.CellTemplate=new TypeCell();
 			dataComboColumn.DataPropertyName="Covariance-spectral-Type";
 			dataComboColumn.HeaderText="Covariance Type";
 			dataComboColumn.Name="type";
@@ -522,6 +523,29 @@ namespace MMOC
 			dataTextColumn.DataPropertyName="Y Correlation Scale";
 			materiaDataGridView.Columns.Add(dataTextColumn);
 
+		}
+
+		// Mono's combo cell neither shows nor parses a value through its list's DisplayMember and
+		// ValueMember; this cell does, so the names are shown and a chosen name stores its number.
+		private class TypeCell : DataGridViewComboBoxCell
+		{
+			protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle,
+				TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+			{
+				foreach (type t in (List<type>)DataSource) if (t.Value.Equals(value)) return t.Display;
+				return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
+			}
+			public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+				TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+			{
+				foreach (type t in (List<type>)DataSource) if (t.Display.Equals(formattedValue)) return t.Value;
+				return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+			}
+			public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+			{
+				base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+				DataGridView.EditingControl.Text = (string)initialFormattedValue;
+			}
 		}
 
 		private void refreshTable()

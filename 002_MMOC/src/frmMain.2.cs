@@ -554,7 +554,7 @@ namespace MMOC
                             string filename1 = tempfolder + "\\mat" + i.ToString() + "_" + (iReals).ToString("D3");
                             reader = File.OpenText(filename1);
                             // In the isTran layout each of the four blocks holds ElementCount
-                            // lines, then TotElem - 1 filler lines that are skipped. Only the
+                            // lines, then the rest of its TotElem, which are skipped. Only the
                             // values of element 0 are kept and then copied to every element. The
                             // exception is block 12 to 15, which keeps one value per element.
                             // Block 16 is taken from the first 10 characters of the next line, if
@@ -573,7 +573,7 @@ namespace MMOC
 
                                     i2++;
                                 }
-                                int i3 = 1;
+                                int i3 = MyGrid.ElementCount;
                                 for (; i3 < TotElem; i3++)
                                     reader.ReadLine();
                                 int i4 = 0;
@@ -588,7 +588,7 @@ namespace MMOC
 
                                     i4++;
                                 }
-                                int i5 = 1;
+                                int i5 = MyGrid.ElementCount;
                                 for (; i5 < TotElem; i5++)
                                     reader.ReadLine();
                                 int i6 = 0;
@@ -603,7 +603,7 @@ namespace MMOC
 
                                     i6++;
                                 }
-                                int i7 = 1;
+                                int i7 = MyGrid.ElementCount;
                                 for (; i7 < TotElem; i7++)
                                     reader.ReadLine();
                                 int i8 = 0;
@@ -652,6 +652,11 @@ namespace MMOC
 
                                     i10++;
                                 }
+                                // As below, each material file fills only its own triangles.
+                                for (int i15 = 0; i15 < MyGrid.ElementCount; i15++)
+                                    if (i + 1 == MyGrid.getMaterial(i15))
+                                        for (int j = 0; j < 16; j++)
+                                            materialp[j, i15] = materialpro[j, i15];
                             }
                             else
                             {
@@ -764,7 +769,11 @@ namespace MMOC
                     // This pass builds materials, one material number per active element, in row
                     // order. A row without a material boundary repeats the numbers of the previous
                     // material row. count2 walks every grid cell, active or not, so it keeps pace
-                    // with isElement.
+                    // with isElement. On a triangular mesh each triangle is its own entry.
+                    if (MyGrid.isTran)
+                        for (int i = 1; i <= MyGrid.ElementCount; i++)
+                            materials.Add(i);
+                    else
                     for (int i = 0; i < rowSpaces.Count - 1; i++)
                     {
                         if (rowSpaces[i].material)
@@ -955,7 +964,7 @@ namespace MMOC
                         {
                             tt = tt + 1;
                             vResidual = Convert.ToSingle(reader.ReadLine());
-                            CM = materialpro[0,tt - 1];
+                            CM = materialp[0,tt - 1];
                             logK = System.Convert.ToSingle(Math.Log(CM));
                             logKUP = logK + System.Convert.ToSingle(Math.Sqrt(vResidual));
                             logKDN = logK - System.Convert.ToSingle(Math.Sqrt(vResidual));

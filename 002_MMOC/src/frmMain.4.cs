@@ -34,9 +34,8 @@ namespace MMOC
                 nMax = m * n;
                 nMaxold = c * r;
             }
-			// Sized by nMaxold, which stays 0 on a triangular mesh. In that case the element loops
-			// and the fill loop below index past the array, so the read sits inside the try.
-			float[,] ranmea=new float[17,nMaxold];
+			// Sized by nMaxold on a rectangular grid and by the element count on a triangular mesh.
+			float[,] ranmea=new float[17,MyGrid.isTran ? nMax : nMaxold];
             bool[] ran = new bool[17];
             bool[] istart = new bool[17];
             // Slot 16 is the tracer property and is only started when tracing is on. Slots 0 to 15
@@ -109,10 +108,9 @@ namespace MMOC
                                 ranmea[3, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            // Skips nea - 1 further lines before the next block. This assumes the
-                            // file stays laid out as a rectangular block of m * n lines even on a
-                            // triangular mesh.
-                            for ( j = 1; j < nea; j++)
+                            // Skips the rest of the block: the file stays laid out as blocks of c * r
+                            // lines, as on a rectangular grid, even on a triangular mesh.
+                            for ( j = MyGrid.ElementCount; j < ner; j++)
                                 readin = sr.ReadLine(); 
                             i = 0;
                             while(i < MyGrid.ElementCount)
@@ -124,7 +122,7 @@ namespace MMOC
                                 ranmea[7, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            for ( j = 1; j < nea; j++)
+                            for ( j = MyGrid.ElementCount; j < ner; j++)
                                 readin = sr.ReadLine();
                             i = 0;
                             while(i < MyGrid.ElementCount)
@@ -136,7 +134,7 @@ namespace MMOC
                                 ranmea[11, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            for (j = 1; j < nea; j++)
+                            for (j = MyGrid.ElementCount; j < ner; j++)
                                 readin = sr.ReadLine();
                             i = 0;
                             while(i < MyGrid.ElementCount)

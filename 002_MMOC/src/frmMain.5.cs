@@ -107,6 +107,8 @@ namespace MMOC
 			RiverD = new RiverDia();
 			RiverDia.tin.Clear();
 			RiverDia.Qin.Clear();
+			iImportMaterial = 0;
+			DefButton.Enabled = true;
 			projectName = "";
 			tabControl.Visible = gridPanel.Visible = false;
 			foreach (MenuItem m in new MenuItem[] { menuClose, menuItem27, menuSave, menuItem3, menuItem5, menuItem24, menuZoom,
@@ -415,6 +417,7 @@ namespace MMOC
 		private void curStressnum_ValueChanged(object sender, EventArgs e)
 		{
 			MyGrid.CurStress = (int)curStressnum.Value - 1;
+			MyGrid.countObservations();
 			MyGrid.Refresh();
 			MyGrid.PlotRiver();
 		}
@@ -422,7 +425,7 @@ namespace MMOC
 		private void forwardradio_CheckedChanged(object sender, EventArgs e)
 		{
 			MyGrid.inverse = !forwardradio.Checked;
-			DefButton.Enabled = MyGrid.inverse;
+			DefButton.Enabled = MyGrid.inverse || iImportMaterial == 0;
 			isDirty = true;
 		}
 

@@ -204,6 +204,29 @@ namespace MMOC.Tests
 
             Press(f, "button9");
             Assert.Equal((true, "62", "28"), (g.docStatus, C<Label>("NEleLabel").Text, C<Label>("NnbLabel").Text));
+            // two materials: the triangle at (2, 1) in zone 2, Ksx 5; Save lists the triangles, each with its material's values
+            Page = 4;
+            C<NumericUpDown>("numericZones").Value = 2;
+            C<NumericUpDown>("materialNum").Value = 2;
+            Press(f, "zoneElebutton");
+            Click(2, 1);
+            Answer<RandomDia>(d =>
+            {
+                Get<NumericUpDown>(d, "numMat").Value = 2;
+                Get<DataTable>(d, "MaterialTable").Rows[0]["Mean(ln)"] = (float)Math.Log(5);
+                Press(d, "button1");
+            });
+            Menu(f, "MenuMatModi");
+            C<TextBox>("tolText").Text = "0.001";
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuSave");
+            Assert.Equal(g.MyDoc.Elements.Take(62).Select((e, i) => $"{i + 1} {e.Node1} {e.Node2} {e.Node3}"),
+                Deck("element.dat").Select(l => string.Join(" ", l.Split(' ').Take(4))));
+            string[] mat = Deck("material.dat");
+            Assert.Equal("62", mat[0]);
+            string[] ksx = mat.Skip(1).Take(62).Select(l => l.Split(' ')[0]).ToArray();
+            Assert.Equal(Enumerable.Range(0, 62).Select(i => g.getMaterial(i) == 2 ? "5" : "1"), ksx);
+            Assert.Contains("5", ksx);
         }
 
         [Fact]
@@ -447,30 +470,53 @@ namespace MMOC.Tests
             Menu(f, "menuSave");
             Assert.Equal(Enumerable.Range(1, 100).Select(i => i + " 2 0.3 0.001"), Deck("material.dat").Skip(1).Take(100));
             Assert.Equal(Enumerable.Range(1, 100).Select(i => (float)i), Pro(0)); // the grid keeps them
+            Assert.False(C<Button>("DefButton").Enabled); // a forward run's fields are the imported ones
+
+            // Close leaves no import behind: the next project's zoning gets its fields, and Define is there
+            Menu(f, "menuClose");
+            NewAccepted();
+            bool asked = false;
+            Answer<RandomDia>(d => { asked = true; Press(d, "button1"); });
+            C<TextBox>("tolText").Text = "0.001";
+            AnswerFile(Path.Combine(dir, "q.vsaft2"));
+            Menu(f, "menuSave");
+            Assert.True(asked && C<Button>("DefButton").Enabled);
         }
 
         [Fact]
         public void KPlotHoldsEachElementsOwnK()
         {
+            foreach (string v in new[] { "KrigTmp.dat", "ResidualVariance.dat" }) File.Delete(Path.Combine(AppData, "Vsaft2", v));
             NewAccepted();
             Page = 4;
             C<NumericUpDown>("numericZones").Value = 2;
             C<NumericUpDown>("materialNum").Value = 2;
             Press(f, "zoneElebutton");
-            Click(5, 5); // element 0 in zone 2, Ksx 5; zone 1 keeps Ksx 1
+            Click(5, 5); // element 0 in zone 2, Ksx log-normal about 5; zone 1 keeps Ksx 1
             Answer<RandomDia>(d =>
             {
+                CheckBox cm = (CheckBox)d.Controls.Find("krigingCheckBox", true)[0]; // Conditional Mean, no hard data
+                cm.Checked = true;
                 Get<NumericUpDown>(d, "numMat").Value = 2;
-                Get<DataTable>(d, "MaterialTable").Rows[0]["Mean(ln)"] = (float)Math.Log(5);
+                cm.Checked = true;
+                Check(d, "HeteButton");
+                var t = Get<DataTable>(d, "MaterialTable");
+                t.Rows[0]["Mean(ln)"] = (float)Math.Log(5); t.Rows[0]["Variance(ln)"] = 0.5f;
                 Press(d, "button1");
+                AnswerMessage("OK");
             });
             Menu(f, "MenuMatModi");
             C<TextBox>("tolText").Text = "0.001";
             AnswerFile(Path.Combine(dir, "p.vsaft2"));
             Menu(f, "menuSave");
-            string[] k = Deck("k_plot.dat").Skip(2).Select(l => l.Split(' ')[2]).ToArray();
-            Assert.Equal(Deck("material.dat").Skip(1).Take(100).Select(l => l.Split(' ')[0]), k);
+            string[] k = Deck("CM_k_plot.dat").Skip(2).Select(l => l.Split(' ')[2]).ToArray();
+            Assert.Equal(Deck("CM_material.dat").Skip(1).Take(100).Select(l => l.Split(' ')[0]), k);
             Assert.NotEqual(k[0], k[1]);
+            // the bounds bracket each element's own K by the prior ln variance
+            double[] lo = Deck("CM_Lbnd.dat").Skip(2).Select(l => double.Parse(l.Split(' ')[2])).ToArray();
+            double[] hi = Deck("CM_Ubnd.dat").Skip(2).Select(l => double.Parse(l.Split(' ')[2])).ToArray();
+            Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(Math.Exp(Math.Sqrt(0.5)), hi[i] / float.Parse(k[i]), 4));
+            Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(Math.Exp(-Math.Sqrt(0.5)), lo[i] / float.Parse(k[i]), 4));
         }
     }
 }

@@ -374,9 +374,11 @@ namespace MMOC.Tests
             Click(20, 30); // node 36, a point of period 2
             DefineAndSave();
             Assert.Equal(new[] { "1 0", "2 1", "36 OB36" }, Deck("obwell.dat").Select(l => string.Join(" ", l)));
-            total.Value = 1; // the current period follows
+            total.Value = 1; // the current period follows, and so does the count of its inspection points
+            Assert.Equal((1m, "0"), (current.Value, C<Label>("labelobvNum").Text));
+            Menu(f, "menuFlowIns");
             Click(80, 10); // node 20, a point of period 1
-            Assert.Equal((1m, "1"), (current.Value, C<Label>("labelobvNum").Text));
+            Assert.Equal("1", C<Label>("labelobvNum").Text);
         }
     }
 }

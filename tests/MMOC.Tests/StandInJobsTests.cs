@@ -47,13 +47,20 @@ namespace MMOC.Tests
                 t.Rows[0]["Mean(ln)"] = (float)Math.Log(2);
                 t.Rows[0]["Variance(ln)"] = 0.5f;
                 t.Rows[2]["Mean(ln)"] = (float)Math.Log(0.35);
+                // Ksx's covariance type, shown by name, picked from the cell's list: Bell-shaped
+                DataGridView grid = Get<DataGridView>(d, "materiaDataGridView");
+                Assert.Equal("Exponential", grid.Rows[1].Cells["type"].FormattedValue);
+                grid.CurrentCell = grid.Rows[0].Cells["type"];
+                grid.BeginEdit(false);
+                ((ComboBox)grid.EditingControl).SelectedIndex = 2;
+                grid.CurrentCell = grid.Rows[1].Cells["type"];
                 Press(d, "button1");
             });
             Menu(f, "MenuMatModi");
             string vsaft2 = Path.Combine(AppData, "Vsaft2");
             string[] tmp = File.ReadAllLines(Path.Combine(vsaft2, "tmp001"));
             Assert.Equal(new[] { "mat0_001", "16", "10", "10", "10", "10" }, tmp.Take(6));
-            Assert.Equal(new[] { "6", "1", "1", "161", "0", "0.6931472", "0.5" }, tmp.Skip(6).Take(7)); // Ksx
+            Assert.Equal(new[] { "9", "1", "1", "161", "0", "0.6931472", "0.5" }, tmp.Skip(6).Take(7)); // Ksx
             Assert.Equal(new[] { "-1", "-1.049822", "0" }, tmp.Skip(6 + 2 * 7 + 4).Take(3)); // n: variance 0
             Assert.Equal(new[] { "0", "1" }, File.ReadAllLines(Path.Combine(vsaft2, "KrigIndex.dat")).Select(l => l.Split(' ')[0]));
             // four blocks of 100 cells; the first block's first column is Ksx
