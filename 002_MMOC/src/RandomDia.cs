@@ -692,6 +692,7 @@ namespace MMOC
 
 		private void savedata()
 		{
+			materiaDataGridView.EndEdit(); // Mono keeps a cell in edit when the zone or OK is clicked
 			gg[selMat].color = colorButton.BackColor;
 			gg[selMat].isHomo = homoButton.Checked;
 			gg[selMat].model = comboModel.SelectedIndex;	

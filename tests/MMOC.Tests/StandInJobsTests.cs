@@ -53,7 +53,6 @@ namespace MMOC.Tests
                 grid.CurrentCell = grid.Rows[0].Cells["type"];
                 grid.BeginEdit(false);
                 ((ComboBox)grid.EditingControl).SelectedIndex = 2;
-                grid.CurrentCell = grid.Rows[1].Cells["type"];
                 Press(d, "button1");
             });
             Menu(f, "MenuMatModi");
