@@ -532,13 +532,13 @@ namespace MMOC
 			protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle,
 				TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
 			{
-				foreach (type t in (List<type>)DataSource) if (t.Value.Equals(value)) return t.Display;
+				foreach(type t in (List<type>)DataSource) if(t.Value.Equals(value)) return t.Display;
 				return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
 			}
 			public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
 				TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
 			{
-				foreach (type t in (List<type>)DataSource) if (t.Display.Equals(formattedValue)) return t.Value;
+				foreach(type t in (List<type>)DataSource) if(t.Display.Equals(formattedValue)) return t.Value;
 				return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
 			}
 			public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
@@ -692,7 +692,8 @@ namespace MMOC
 
 		private void savedata()
 		{
-			materiaDataGridView.EndEdit(); // Mono keeps a cell in edit when the zone or OK is clicked
+			// Mono keeps a cell in edit when the zone or OK is clicked, so the edit is ended first.
+			materiaDataGridView.EndEdit();
 			gg[selMat].color = colorButton.BackColor;
 			gg[selMat].isHomo = homoButton.Checked;
 			gg[selMat].model = comboModel.SelectedIndex;	

@@ -425,7 +425,7 @@ namespace MMOC
 		private void forwardradio_CheckedChanged(object sender, EventArgs e)
 		{
 			MyGrid.inverse = !forwardradio.Checked;
-			DefButton.Enabled = MyGrid.inverse || iImportMaterial == 0;
+			DefButton.Enabled = MyGrid.inverse;
 			isDirty = true;
 		}
 
