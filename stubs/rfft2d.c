@@ -4,7 +4,8 @@
    Y correlation scales, seed, flag -1 for zero variance, ln mean, ln variance). Writes the output
    file: blocks of nx*ny lines, line k of block b holding properties 4b..4b+3 of cell k in fields of
    10 (x fastest, cell (i, j) centred at ((i + 1/2) dx, (j + 1/2) dy) as the element centres are),
-   each exp of its ln value Y. Correlation over the scales: type 9 (Bell-shaped) exp(-(x/sx)^2 - (y/sy)^2); type 6
+   each exp of its ln value Y; then a line with the tracer's field of 10, blank (the program reads it on a
+   triangular mesh). Correlation over the scales: type 9 (Bell-shaped) exp(-(x/sx)^2 - (y/sy)^2); type 6
    (Exponential) exp(-|x|/sx - |y|/sy), and so type 5 (Telis), whose formula the program does not
    give. g is a standard normal field from the seed with that correlation (separable: each axis
    multiplied by the Cholesky factor of its cells' correlation).
@@ -139,6 +140,7 @@ void RFG_FFT(void)
     for (p = 0; p + 3 < np; p += 4)
         for (k = 0; k < nc; k++)
             fprintf(f, "%-10.7g %-10.7g %-10.7g %.7g\n", v[p * nc + k], v[(p + 1) * nc + k], v[(p + 2) * nc + k], v[(p + 3) * nc + k]);
+    fprintf(f, "%10s\n", ""); /* the tracer field (property 17), blank: RandomDia asks for 16 */
     fclose(f);
     free(v);
     free(g);

@@ -2268,7 +2268,9 @@ namespace MMOC
 						p1=getPos(ex.X,ex.Y);
 						if(p1.X>0&p1.Y>0&p1.X<=nn1&p1.Y<=nn2)
 						{
-							disEle(p1.X-1,p1.Y-1);
+							// On a triangular mesh the clicked triangle is found as case 1 finds it.
+							if(MyDoc.isTrangle)disEle(getTriElement(ex.X,ex.Y),-1);
+							else disEle(p1.X-1,p1.Y-1);
 							this.Refresh();
 							PlotRiver();
 						}
@@ -4244,7 +4246,10 @@ namespace MMOC
                 PointF p3 = (PointF)MyDoc.triNodes[ele.Node3 - 1];
                 pppp.X = (p4.X + p2.X + p3.X) / 3f;
                 pppp.Y = (p4.Y + p2.Y + p3.Y) / 3f;
+                if (pnpoly(pppp)) MyDoc.setMaterial(kk, currentMaterial);
 			}
+			IsChang=true;
+			isZoneChanged=true;
 			zonesNode.Clear();
 		}
 
@@ -5002,7 +5007,9 @@ namespace MMOC
 			push();
 			IsChang=true;
 			isZoneChanged=true;
-			MyDoc.setMaterial(i,j,currentMaterial);
+			// On a triangular mesh i is the triangle and j is not used.
+			if(MyDoc.isTrangle)MyDoc.setMaterial(i,currentMaterial);
+			else MyDoc.setMaterial(i,j,currentMaterial);
 		}
 		private void changeMmateriale(int i,int j)
 		{

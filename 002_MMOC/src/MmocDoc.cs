@@ -764,6 +764,17 @@ namespace MMOC
         }
 
         /// <summary>
+        /// Gives element x, a triangle on a triangular mesh, material m.
+        /// </summary>
+        public void setMaterial(int x, int m)
+        {
+            Element m_ele = Elements[x];
+            m_ele.materialN = m;
+            Elements[x] = m_ele;
+            isDirty = true;
+        }
+
+        /// <summary>
         /// Colour for element i. When selectedPro is below 0 the material colour is used, and
         /// randomPro is indexed by materialN-1 because materials are numbered from 1. When
         /// selectedPro is 12 the idm value is shown in steps of layNumber/4. Any other value is

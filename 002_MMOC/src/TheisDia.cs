@@ -1022,8 +1022,8 @@ namespace MMOC
 			double ei=this.ei(uu);
 			
 			// Derived from dW/du = -e^-u/u with du/dT = -u/T and du/dS = u/S.
-			dyda[0]=-ym/a[0]*ei+ym*(1-1/uu)*-uu/a[0];
-			dyda[1]=ym*(1-1/uu)*uu/a[1];
+			dyda[0]=-ym/a[0]*ei+ym*(-Math.Exp(-uu)/uu)*-uu/a[0];
+			dyda[1]=ym*(-Math.Exp(-uu)/uu)*uu/a[1];
 			
 			ym=ym*ei; 
 			}

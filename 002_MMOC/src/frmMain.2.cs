@@ -540,8 +540,9 @@ namespace MMOC
                     StreamReader reader = null;
 
                     int TotElem = mcn * mrn;
-                    float[,] materialpro = new float[17, TotElem];
-                    float[,] materialp = new float[17, TotElem];
+                    // Sized by the cells, and on a triangular mesh by the triangles where they are more.
+                    float[,] materialpro = new float[17, Math.Max(TotElem, MyGrid.ElementCount)];
+                    float[,] materialp = new float[17, Math.Max(TotElem, MyGrid.ElementCount)];
                     bool[] isRan = new bool[17];
 
                     Array.Clear(materialp, 0, materialp.Length);
@@ -553,17 +554,17 @@ namespace MMOC
                             //create reader
                             string filename1 = tempfolder + "\\mat" + i.ToString() + "_" + (iReals).ToString("D3");
                             reader = File.OpenText(filename1);
-                            // In the isTran layout each of the four blocks holds ElementCount
-                            // lines, then the rest of its TotElem, which are skipped. Only the
-                            // values of element 0 are kept and then copied to every element. The
-                            // exception is block 12 to 15, which keeps one value per element.
+                            // In the isTran layout each of the four blocks holds TotElem lines, as
+                            // on a rectangular grid. Only the values of element 0 are kept and
+                            // then copied to every element. The exception is block 12 to 15, which
+                            // keeps one value per element.
                             // Block 16 is taken from the first 10 characters of the next line, if
                             // that field is not blank.
                             if (MyGrid.isTran)
                             {
                                 int i2 = 0;
                                 string[] line;
-                                while (i2 < MyGrid.ElementCount)
+                                while (i2 < TotElem)
                                 {
                                     line = reader.ReadLine().Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
                                     materialpro[0, 0] = Convert.ToSingle(line[0]);
@@ -573,12 +574,9 @@ namespace MMOC
 
                                     i2++;
                                 }
-                                int i3 = MyGrid.ElementCount;
-                                for (; i3 < TotElem; i3++)
-                                    reader.ReadLine();
                                 int i4 = 0;
                                 string[] line2;
-                                while (i4 < MyGrid.ElementCount)
+                                while (i4 < TotElem)
                                 {
                                     line2 = reader.ReadLine().Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
                                     materialpro[4, 0] = Convert.ToSingle(line2[0]);
@@ -588,12 +586,9 @@ namespace MMOC
 
                                     i4++;
                                 }
-                                int i5 = MyGrid.ElementCount;
-                                for (; i5 < TotElem; i5++)
-                                    reader.ReadLine();
                                 int i6 = 0;
                                 string[] line3;
-                                while (i6 < MyGrid.ElementCount)
+                                while (i6 < TotElem)
                                 {
                                     line3 = reader.ReadLine().Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
                                     materialpro[8, 0] = Convert.ToSingle(line3[0]);
@@ -603,12 +598,9 @@ namespace MMOC
 
                                     i6++;
                                 }
-                                int i7 = MyGrid.ElementCount;
-                                for (; i7 < TotElem; i7++)
-                                    reader.ReadLine();
                                 int i8 = 0;
                                 string[] line4;
-                                while (i8 < MyGrid.ElementCount)
+                                while (i8 < TotElem)
                                 {
                                     line4 = reader.ReadLine().Split(Utility.delimiters, StringSplitOptions.RemoveEmptyEntries);
                                     materialpro[12, i8] = Convert.ToSingle(line4[0]);
@@ -631,7 +623,7 @@ namespace MMOC
                                     reader.ReadLine();
                                 }
                                 int i10 = 1;
-                                while (i10 < TotElem)
+                                while (i10 < MyGrid.ElementCount)
                                 {
                                     materialpro[0, i10] = materialpro[0, 0];
                                     materialpro[1, i10] = materialpro[1, 0];

@@ -34,8 +34,9 @@ namespace MMOC
                 nMax = m * n;
                 nMaxold = c * r;
             }
-			// Sized by nMaxold on a rectangular grid and by the element count on a triangular mesh.
-			float[,] ranmea=new float[17,MyGrid.isTran ? nMax : nMaxold];
+			// Sized by nMaxold on a rectangular grid; on a triangular mesh it holds every element and
+			// every line of a block of the generator's c * r cells.
+			float[,] ranmea=new float[17,MyGrid.isTran ? Math.Max(nMax, ner) : nMaxold];
             bool[] ran = new bool[17];
             bool[] istart = new bool[17];
             // Slot 16 is the tracer property and is only started when tracing is on. Slots 0 to 15
@@ -99,7 +100,7 @@ namespace MMOC
                             int k;
                             string readin;
                             i = 0;
-                            while(i < MyGrid.ElementCount)
+                            while(i < ner)
                             {
                                 string[] readin1 = sr.ReadLine().Split(Utility.delimiters,StringSplitOptions.RemoveEmptyEntries);
                                 ranmea[0, 0] = Convert.ToSingle(readin1[0]);
@@ -108,12 +109,8 @@ namespace MMOC
                                 ranmea[3, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            // Skips the rest of the block: the file stays laid out as blocks of c * r
-                            // lines, as on a rectangular grid, even on a triangular mesh.
-                            for ( j = MyGrid.ElementCount; j < ner; j++)
-                                readin = sr.ReadLine(); 
                             i = 0;
-                            while(i < MyGrid.ElementCount)
+                            while(i < ner)
                             {
                                 string[] readin1 = sr.ReadLine().Split(Utility.delimiters,StringSplitOptions.RemoveEmptyEntries);
                                 ranmea[4, 0] = Convert.ToSingle(readin1[0]);
@@ -122,10 +119,8 @@ namespace MMOC
                                 ranmea[7, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            for ( j = MyGrid.ElementCount; j < ner; j++)
-                                readin = sr.ReadLine();
                             i = 0;
-                            while(i < MyGrid.ElementCount)
+                            while(i < ner)
                             {
                                 string[] readin1 = sr.ReadLine().Split(Utility.delimiters,StringSplitOptions.RemoveEmptyEntries);
                                 ranmea[8, 0] = Convert.ToSingle(readin1[0]);
@@ -134,10 +129,8 @@ namespace MMOC
                                 ranmea[11, 0] = Convert.ToSingle(readin1[3]);
                                 i++;
                             }
-                            for (j = MyGrid.ElementCount; j < ner; j++)
-                                readin = sr.ReadLine();
                             i = 0;
-                            while(i < MyGrid.ElementCount)
+                            while(i < ner)
                             {
                                 string[] readin1 = sr.ReadLine().Split(Utility.delimiters,StringSplitOptions.RemoveEmptyEntries);
                                 ranmea[12, i] = Convert.ToSingle(readin1[0]);

@@ -425,7 +425,8 @@ namespace MMOC
 		private void forwardradio_CheckedChanged(object sender, EventArgs e)
 		{
 			MyGrid.inverse = !forwardradio.Checked;
-			DefButton.Enabled = MyGrid.inverse;
+			// Define is greyed only after an import, and then only for Forward runs (importMaterial).
+			DefButton.Enabled = MyGrid.inverse || iImportMaterial == 0;
 			isDirty = true;
 		}
 

@@ -68,11 +68,13 @@ static class Program
         var env = edges.EnvelopeInternal;
         var sites = new List<Coordinate>(pts);
         double dy = h * Math.Sqrt(3) / 2;
-        // the lattice is set off the vertices, so no interior node sits on the line of an edge
+        // the lattice is set off the vertices, so no interior node sits on the line of an edge, and each node is moved
+        // by up to 1% of the spacing (the same moves each run), as NTS's point location can fail on the lattice's lines
+        var jog = new Random(1);
         for (int r = 0; env.MinY + (r + 0.41) * dy < env.MaxY; r++)
             for (double x = env.MinX + (0.29 + r % 2 * 0.5) * h; x < env.MaxX; x += h)
             {
-                var p = gf.CreatePoint(new Coordinate(x, env.MinY + (r + 0.41) * dy));
+                var p = gf.CreatePoint(new Coordinate(x + (jog.NextDouble() - 0.5) * h / 50, env.MinY + (r + 0.41) * dy + (jog.NextDouble() - 0.5) * h / 50));
                 if (inside(p) && edges.Distance(p) > h / 2) sites.Add(p.Coordinate);
             }
         var b = new ConformingDelaunayTriangulationBuilder();

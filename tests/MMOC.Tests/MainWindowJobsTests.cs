@@ -180,6 +180,7 @@ namespace MMOC.Tests
         public void TriangularMeshIsDrawnMeshedAndRefined()
         {
             Menu(f, "menuNew");
+            C<NumericUpDown>("colNum").Value = C<NumericUpDown>("rowNum").Value = 6; // 36 cells: more triangles than cells
             GeometryGrid g = Grid;
             C<RadioButton>("Triradio").Checked = true;
             Press(f, "Modifybutton"); // a first triangular mesh starts from a polygon
@@ -227,6 +228,37 @@ namespace MMOC.Tests
             string[] ksx = mat.Skip(1).Take(62).Select(l => l.Split(' ')[0]).ToArray();
             Assert.Equal(Enumerable.Range(0, 62).Select(i => g.getMaterial(i) == 2 ? "5" : "1"), ksx);
             Assert.Contains("5", ksx);
+        }
+
+        [Fact]
+        public void TrianglesAreZonedByElementAndByPolygon()
+        {
+            Menu(f, "menuNew");
+            C<RadioButton>("Triradio").Checked = true;
+            Press(f, "Acceptbutton"); // the grid's rectangle meshed by zgp
+            Press(f, "button9");
+            GeometryGrid g = Grid;
+            PointF[] n = g.MyDoc.triNodes.Cast<PointF>().ToArray();
+            PointF[] c = g.MyDoc.Elements.Take(g.ElementCount).Select(e => new PointF((n[e.Node1 - 1].X + n[e.Node2 - 1].X
+                + n[e.Node3 - 1].X) / 3, (n[e.Node1 - 1].Y + n[e.Node2 - 1].Y + n[e.Node3 - 1].Y) / 3)).ToArray();
+            int k = c.Length - 5; // a triangle past the cells' numbers
+            Page = 4;
+            C<NumericUpDown>("numericZones").Value = 3;
+            C<NumericUpDown>("materialNum").Value = 2;
+            Press(f, "zoneElebutton");
+            Click(c[k].X, c[k].Y);
+            Assert.Equal(new[] { k }, Enumerable.Range(0, c.Length).Where(i => g.getMaterial(i) == 2));
+            Answer<RandomDia>(d => Press(d, "button1"));
+            Menu(f, "MenuMatModi"); // the zoning has its fields
+            Assert.False(g.isZoneChanged);
+
+            // by polygon: material 3 to each triangle with its centre in the square, and Save will ask for fields again
+            C<NumericUpDown>("materialNum").Value = 3;
+            Press(f, "zoneWinbutton");
+            Polygon(50, 50, 90, 50, 90, 90, 50, 90);
+            Assert.True(g.isZoneChanged);
+            Assert.Equal(Enumerable.Range(0, c.Length).Select(i => c[i].X > 50 && c[i].X < 90 && c[i].Y > 50 && c[i].Y < 90 ? 3
+                : i == k ? 2 : 1), Enumerable.Range(0, c.Length).Select(i => g.getMaterial(i)));
         }
 
         [Fact]
@@ -335,7 +367,7 @@ namespace MMOC.Tests
             Press(f, "DefButton");
             Assert.Same(C<DataTable>("measureTable"), hard);
             string[] mat = File.ReadAllLines(Path.Combine(AppData, "Vsaft2", "mat0_001"));
-            Assert.Equal(400, mat.Length);
+            Assert.Equal(401, mat.Length); // four blocks of 100 cells and the tracer line
             Assert.Equal(mat.Take(100).Select(l => float.Parse(l.Split(' ')[0])), Pro(0));
             Assert.True(Pro(0).Distinct().Count() > 50);
             Assert.All(Pro(2), n => Assert.Equal(0.35f, n));
@@ -475,6 +507,7 @@ namespace MMOC.Tests
             // Close leaves no import behind: the next project's zoning gets its fields, and Define is there
             Menu(f, "menuClose");
             NewAccepted();
+            Check(f, "inverseradio"); Check(f, "forwardradio"); // and back to Forward: with no import Define stays
             bool asked = false;
             Answer<RandomDia>(d => { asked = true; Press(d, "button1"); });
             C<TextBox>("tolText").Text = "0.001";

@@ -284,6 +284,7 @@ namespace MMOC.Tests
                 AnswerFile(data);
                 Press(d, "button1");
                 Set(d, "texPrate", "10"); Set(d, "textPx", "0"); Set(d, "textPy", "0");
+                Set(d, "Ttext", "0.2"); Set(d, "Stext", "0.01"); // a guess far off: the fit walks through large u
                 DataRow w = Get<DataTable>(d, "obvTable").Rows[0];
                 w["X"] = 10.0; w["Y"] = 0.0; w["Start Time"] = 1.0; w["End Time"] = 20.0; w["Initial head"] = 100.0;
                 Press(d, "Fit");
@@ -315,6 +316,7 @@ namespace MMOC.Tests
                 AnswerFile(data);
                 Press(d, "button1");
                 Set(d, "texPrate", "10"); Set(d, "textPx", "0"); Set(d, "textPy", "0"); Set(d, "textTime", "10");
+                Set(d, "Ttext", "0.2"); Set(d, "Stext", "0.01");
                 Get<NumericUpDown>(d, "nonLinearNum").Value = 3;
                 DataRowCollection w = Get<DataTable>(d, "obvTable").Rows;
                 for (int i = 0; i < 3; i++) { w[i]["X"] = new[] { 10.0, 0, 30 }[i]; w[i]["Y"] = new[] { 0.0, 20, 40 }[i]; w[i]["Initial head"] = 100.0; }

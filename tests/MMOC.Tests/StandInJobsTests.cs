@@ -62,9 +62,9 @@ namespace MMOC.Tests
             Assert.Equal(new[] { "9", "1", "1", "161", "0", "0.6931472", "0.5" }, tmp.Skip(6).Take(7)); // Ksx
             Assert.Equal(new[] { "-1", "-1.049822", "0" }, tmp.Skip(6 + 2 * 7 + 4).Take(3)); // n: variance 0
             Assert.Equal(new[] { "0", "1" }, File.ReadAllLines(Path.Combine(vsaft2, "KrigIndex.dat")).Select(l => l.Split(' ')[0]));
-            // four blocks of 100 cells; the first block's first column is Ksx
+            // four blocks of 100 cells and the tracer line; the first block's first column is Ksx
             string[] mat = File.ReadAllLines(Path.Combine(vsaft2, "mat0_001"));
-            Assert.Equal(400, mat.Length);
+            Assert.Equal(401, mat.Length);
             float[] ksx = Enumerable.Range(0, 100).Select(i => g.MyDoc.getElementPro(i, 0)).ToArray();
             Assert.Equal(mat.Take(100).Select(l => float.Parse(l.Split(' ')[0])), ksx);
             Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(0.35f, g.MyDoc.getElementPro(i, 2)));
