@@ -4,17 +4,17 @@
    Y correlation scales, seed, flag -1 for zero variance, ln mean, ln variance). Writes the output
    file: blocks of nx*ny lines, line k of block b holding properties 4b..4b+3 of cell k in fields of
    10 (x fastest, cell (i, j) centred at ((i + 1/2) dx, (j + 1/2) dy) as the element centres are),
-   each exp of its ln value Y; then a line with the tracer's field of 10, blank (the program reads it on a
-   triangular mesh). Correlation over the scales: type 9 (Bell-shaped) exp(-(x/sx)^2 - (y/sy)^2); type 6
-   (Exponential) exp(-|x|/sx - |y|/sy), and so type 5 (Telis), whose formula the program does not
-   give. g is a standard normal field from the seed with that correlation (separable: each axis
-   multiplied by the Cholesky factor of its cells' correlation).
+   each exp of its ln value Y; then a line with the tracer's field of 10, blank (the program reads
+   it on a triangular mesh). Correlation over the scales: type 9 (Bell-shaped)
+   exp(-(x/sx)^2 - (y/sy)^2); type 6 (Exponential) exp(-|x|/sx - |y|/sy), and so type 5 (Telis),
+   whose formula the program does not give. g is a standard normal field from the seed with that
+   correlation (separable: each axis multiplied by the Cholesky factor of its cells' correlation).
      index 0 (unconditional): Y = mean + sqrt(variance) g.
      index 1 (conditional mean): Y = the simple kriging estimate from the measurements in KrigTmp.dat
        (count; per measurement X, Y (its element's centre) and its 16 plain property values; then
        every element centre), kriged as ln values about the ln mean with the property's covariance.
-       Also writes ResidualVariance.dat: the simple kriging variance of ln Ksx at each element centre (each cell
-       without KrigTmp.dat).
+       Also writes ResidualVariance.dat: the simple kriging variance of ln Ksx at each element
+       centre (each cell without KrigTmp.dat).
      index 2 (conditional realization): Y = the index 0 field plus the kriged difference between the
        ln measured values and that field at the measurements' cells.
    Without KrigTmp.dat or measurements index 1 gives exp(mean), index 2 the index 0 field; flag -1
