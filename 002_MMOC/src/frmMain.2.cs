@@ -836,10 +836,11 @@ namespace MMOC
                                 // the first material only.
                                 if (MyGrid.randowGen[0].Rounds[i].Estimate)
                                 {
-                                    for (int j = 0; j < TotElem; j++)
+                                    for (int j = 0; j < (MyGrid.isTran ? MyGrid.ElementCount : TotElem); j++)
                                     {
                                         // getMaterial returns a 1-based material number, so 1 is
-                                        // subtracted to index randowGen.
+                                        // subtracted to index randowGen. On a triangular mesh the
+                                        // loop runs over the triangles.
                                         int materialNum = MyGrid.getMaterial(j) - 1;
                                         float v_mean = 0;
                                         float v_var = 0;

@@ -802,6 +802,10 @@ namespace MMOC
 
                 //初始化初始条件视图数据
                 int k = (MyGrid.ColumnNumber + 1) * (MyGrid.RowNumber + 1);//所有节点总数
+                // A triangular mesh gets one default entry per node, as a new mesh does.
+                if (MyGrid.isTran)
+                    for (int i = 1; i <= MyGrid.NodeCount; i++) iniList.Add(new initCon());
+                else
                 for (int i = 0; i < k; ++i)
                 {
                     Node temp=MyGrid.getNode(i);

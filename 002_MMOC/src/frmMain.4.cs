@@ -270,10 +270,11 @@ namespace MMOC
 						// then draws from the mean and variance of its own material's generator.
 						if(MyGrid.randowGen[0].Rounds[i].Estimate)
 						{
-							for(j=0;j<ner;j++)
+							for(j=0;j<(MyGrid.isTran ? nMax : ner);j++)
 							{
 								// getMaterial returns a 1-based material number, which is
-								// converted here to an index into randowGen.
+								// converted here to an index into randowGen. On a triangular mesh
+								// the loop runs over the triangles.
 								int	ie1=MyGrid.getMaterial(j)-1;
 								float p1=0f;
 								float q1=0f;

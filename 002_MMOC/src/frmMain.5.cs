@@ -99,6 +99,7 @@ namespace MMOC
 			if (!closeDoc()) return false;
 			iniList.Clear();
 			measureTable.Rows.Clear();
+			labelMeasure.Text = "0";
 			timeLevelTable.Rows.Clear();
 			MyGrid.River.Clear();
 			titleText.Text = "";

@@ -228,6 +228,48 @@ namespace MMOC.Tests
             string[] ksx = mat.Skip(1).Take(62).Select(l => l.Split(' ')[0]).ToArray();
             Assert.Equal(Enumerable.Range(0, 62).Select(i => g.getMaterial(i) == 2 ? "5" : "1"), ksx);
             Assert.Contains("5", ksx);
+
+            // opened again, the project saves every node of the mesh
+            Menu(f, "menuClose");
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuOpen");
+            File.Delete(Path.Combine(dir, "p", "node.dat"));
+            Menu(f, "menuSave");
+            Assert.Equal(Enumerable.Range(1, 46).Select(i => i.ToString()), Deck("node.dat").Select(l => l.Split(' ')[0]));
+        }
+
+        [Fact]
+        public void InverseRunGivesEachTriangleItsMaterialsPriorMean()
+        {
+            Menu(f, "menuNew");
+            C<RadioButton>("Triradio").Checked = true;
+            Press(f, "Modifybutton");
+            Press(f, "addElementButton");
+            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60); // 54 triangles on 100 cells
+            Press(f, "button9");
+            GeometryGrid g = Grid;
+            C<RadioButton>("inverseradio").Checked = true;
+            Page = 4;
+            C<NumericUpDown>("numericZones").Value = 2;
+            C<NumericUpDown>("materialNum").Value = 2;
+            Press(f, "zoneElebutton");
+            Click(2, 1);
+            Answer<RandomDia>(d =>
+            {
+                var t = Get<DataTable>(d, "MaterialTable");
+                t.Rows[0]["Variance(ln)"] = 0.5f; t.Rows[0]["Estimate"] = true; // Ksx estimated, prior mean e^0.25
+                Get<NumericUpDown>(d, "numMat").Value = 2;
+                t.Rows[0]["Mean(ln)"] = (float)Math.Log(5);
+                Press(d, "button1");
+            });
+            Menu(f, "MenuMatModi");
+            C<TextBox>("tolText").Text = "0.001";
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuSave");
+            string[] mat = Deck("material.dat");
+            Assert.Equal("54", mat[0]);
+            Assert.Equal(Enumerable.Range(0, 54).Select(i => g.getMaterial(i) == 2 ? 5 : Math.Round(Math.Exp(0.25), 4)),
+                mat.Skip(1).Take(54).Select(l => Math.Round(double.Parse(l.Split(' ')[0]), 4)));
         }
 
         [Fact]

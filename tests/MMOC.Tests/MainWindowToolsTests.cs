@@ -215,6 +215,7 @@ namespace MMOC.Tests
             Assert.Equal(new[] { "65", "15", "3", "1", "0.4" }, Deck("hard.dat")[1].Take(5));
 
             Menu(f, "menuClose");
+            Assert.Equal("0", C<Label>("labelMeasure").Text);
             AnswerFile(Prj("p.vsaft2"));
             Menu(f, "menuOpen");
             Assert.Equal((1, 3f, "1"), (hard.Rows.Count, (float)hard.Rows[0].Cells[2].Value, C<Label>("labelMeasure").Text));
