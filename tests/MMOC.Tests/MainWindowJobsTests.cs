@@ -44,14 +44,25 @@ namespace MMOC.Tests
             Press(f, "Acceptbutton");
         }
 
-        // Material files from RandomDia (Geometry > Material), the tolerance the deck needs, then Save As <dir>/p.
-        void DefineAndSave()
+        // Material files from RandomDia (Geometry > Material; define fills it, or OK alone), the tolerance the deck needs,
+        // then Save As <dir>/p.
+        void DefineAndSave(Action<Form> define = null)
         {
-            Answer<RandomDia>(d => Press(d, "button1"));
+            Answer<RandomDia>(define ?? (d => Press(d, "button1")));
             Menu(f, "MenuMatModi");
             C<TextBox>("tolText").Text = "0.001";
             AnswerFile(Path.Combine(dir, "p.vsaft2"));
             Menu(f, "menuSave");
+        }
+
+        // Two materials on the Material page, the element at (x, y) zoned to material 2.
+        void ZoneTwo(float x, float y)
+        {
+            Page = 4;
+            C<NumericUpDown>("numericZones").Value = 2;
+            C<NumericUpDown>("materialNum").Value = 2;
+            Press(f, "zoneElebutton");
+            Click(x, y);
         }
 
         // The drawing surface's mouse handling at a pixel, or at model coordinates as GeometryGrid maps them.
@@ -206,21 +217,13 @@ namespace MMOC.Tests
             Press(f, "button9");
             Assert.Equal((true, "62", "28"), (g.docStatus, C<Label>("NEleLabel").Text, C<Label>("NnbLabel").Text));
             // two materials: the triangle at (2, 1) in zone 2, Ksx 5; Save lists the triangles, each with its material's values
-            Page = 4;
-            C<NumericUpDown>("numericZones").Value = 2;
-            C<NumericUpDown>("materialNum").Value = 2;
-            Press(f, "zoneElebutton");
-            Click(2, 1);
-            Answer<RandomDia>(d =>
+            ZoneTwo(2, 1);
+            DefineAndSave(d =>
             {
                 Get<NumericUpDown>(d, "numMat").Value = 2;
                 Get<DataTable>(d, "MaterialTable").Rows[0]["Mean(ln)"] = (float)Math.Log(5);
                 Press(d, "button1");
             });
-            Menu(f, "MenuMatModi");
-            C<TextBox>("tolText").Text = "0.001";
-            AnswerFile(Path.Combine(dir, "p.vsaft2"));
-            Menu(f, "menuSave");
             Assert.Equal(g.MyDoc.Elements.Take(62).Select((e, i) => $"{i + 1} {e.Node1} {e.Node2} {e.Node3}"),
                 Deck("element.dat").Select(l => string.Join(" ", l.Split(' ').Take(4))));
             string[] mat = Deck("material.dat");
@@ -249,12 +252,8 @@ namespace MMOC.Tests
             Press(f, "button9");
             GeometryGrid g = Grid;
             C<RadioButton>("inverseradio").Checked = true;
-            Page = 4;
-            C<NumericUpDown>("numericZones").Value = 2;
-            C<NumericUpDown>("materialNum").Value = 2;
-            Press(f, "zoneElebutton");
-            Click(2, 1);
-            Answer<RandomDia>(d =>
+            ZoneTwo(2, 1);
+            DefineAndSave(d =>
             {
                 var t = Get<DataTable>(d, "MaterialTable");
                 t.Rows[0]["Variance(ln)"] = 0.5f; t.Rows[0]["Estimate"] = true; // Ksx estimated, prior mean e^0.25
@@ -262,10 +261,6 @@ namespace MMOC.Tests
                 t.Rows[0]["Mean(ln)"] = (float)Math.Log(5);
                 Press(d, "button1");
             });
-            Menu(f, "MenuMatModi");
-            C<TextBox>("tolText").Text = "0.001";
-            AnswerFile(Path.Combine(dir, "p.vsaft2"));
-            Menu(f, "menuSave");
             string[] mat = Deck("material.dat");
             Assert.Equal("54", mat[0]);
             Assert.Equal(Enumerable.Range(0, 54).Select(i => g.getMaterial(i) == 2 ? 5 : Math.Round(Math.Exp(0.25), 4)),
@@ -563,12 +558,8 @@ namespace MMOC.Tests
         {
             foreach (string v in new[] { "KrigTmp.dat", "ResidualVariance.dat" }) File.Delete(Path.Combine(AppData, "Vsaft2", v));
             NewAccepted();
-            Page = 4;
-            C<NumericUpDown>("numericZones").Value = 2;
-            C<NumericUpDown>("materialNum").Value = 2;
-            Press(f, "zoneElebutton");
-            Click(5, 5); // element 0 in zone 2, Ksx log-normal about 5; zone 1 keeps Ksx 1
-            Answer<RandomDia>(d =>
+            ZoneTwo(5, 5); // element 0 in zone 2, Ksx log-normal about 5; zone 1 keeps Ksx 1
+            DefineAndSave(d =>
             {
                 CheckBox cm = (CheckBox)d.Controls.Find("krigingCheckBox", true)[0]; // Conditional Mean, no hard data
                 cm.Checked = true;
@@ -580,10 +571,6 @@ namespace MMOC.Tests
                 Press(d, "button1");
                 AnswerMessage("OK");
             });
-            Menu(f, "MenuMatModi");
-            C<TextBox>("tolText").Text = "0.001";
-            AnswerFile(Path.Combine(dir, "p.vsaft2"));
-            Menu(f, "menuSave");
             string[] k = Deck("CM_k_plot.dat").Skip(2).Select(l => l.Split(' ')[2]).ToArray();
             Assert.Equal(Deck("CM_material.dat").Skip(1).Take(100).Select(l => l.Split(' ')[0]), k);
             Assert.NotEqual(k[0], k[1]);
