@@ -2391,7 +2391,7 @@ namespace MMOC
 						p1=getPos(ex.X,ex.Y);
 						if(p1.X>0&p1.Y>0&p1.X<=nn1&p1.Y<=nn2&ModiMatCombo.SelectedIndex>1)
 						{
-							num=p1.X+(p1.Y-1)*nn1-1;
+							num=MyDoc.isTrangle?getTriElement(ex.X,ex.Y):p1.X+(p1.Y-1)*nn1-1;
 							if(MyDoc.isElement(num))
 							{
 								string modi=ModiMatCombo.SelectedItem.ToString();
@@ -2428,7 +2428,7 @@ namespace MMOC
 						p1=getPos(ex.X,ex.Y);
 						if(p1.X>0&p1.Y>0&p1.X<=nn1&p1.Y<=nn2)
 						{
-							num=p1.X+(p1.Y-1)*nn1-1;
+							num=MyDoc.isTrangle?getTriElement(ex.X,ex.Y):p1.X+(p1.Y-1)*nn1-1;
 							CurrentEle=num;
 							if(MyDoc.isElement(num))
 							{
@@ -2468,7 +2468,7 @@ namespace MMOC
 						{
                             PointF p = TransferBack(ex.X, ex.Y);
 							num=p1.X+(p1.Y-1)*nn1-1;
-							int i=MyDoc.getElementID(num)-1;
+							int i=MyDoc.isTrangle?getTriElement(ex.X,ex.Y):MyDoc.getElementID(num)-1;
 							p.X=getCenters()[i].X;p.Y=getCenters()[i].Y;
 
 							if(Editsta==29)
@@ -4080,6 +4080,7 @@ namespace MMOC
 		public void iniTriGeo()
 		{
 			float length;
+            bcnodeNum = ((ArrayList)MyDoc.TriZones[0]).Count;       //the project's own outline, also when it is opened
             float[] inidirec = new float[bcnodeNum];
             float[] nodeDirection = new float[bcnodeNum];
             float[] nodeLen = new float[MyDoc.nodeCount];                   //所划分的长度
@@ -4127,7 +4128,7 @@ namespace MMOC
 				if(Math.Abs(x)>1e-10)
 				{
 					inidirec[i]=y/x;
-					nodeDirection[i]=(float)(90+Math.Atan(inidirec[0]));
+					nodeDirection[i]=(float)(90+Math.Atan(inidirec[i]));
 					if(Math.Abs(y)<1e-10&x>0)
 						nodeDirection[i]=270;
 				}
@@ -4188,7 +4189,7 @@ namespace MMOC
 				if(i1==0){nd.nodeNumber=bcnodeNum-1;MyDoc.Bnd.Add(nd);}
 				else {nd.nodeNumber=i1-1;MyDoc.Bnd.Add(nd);}
 				nd.nodeDirection=nodeDirection[i1];
-				for(int j=1;j<bndNodenpointer[i1];j++)
+				for(int j=bndNodenpointer[i1]-1;j>=1;j--)        //the edge's inner nodes from its first corner on
 				{
 					nd.nodeNumber=iniNpointer[i1,j];
 					MyDoc.Bnd.Add(nd);

@@ -798,6 +798,8 @@ namespace MMOC
                 else
                 {
                     if (minNumber == maxNumber) return Color.Red;
+                    // On a triangular mesh each triangle is coloured by its own value, bucketed as below.
+                    if (isTrangle) return getTraceColor(getElementPro(i, selectedPro > 12 ? selectedPro - 1 : selectedPro));
                     int num = 0;
                     int n, m;
                     int npc = cols.Count;

@@ -705,6 +705,8 @@ namespace MMOC
 
 				forwardradio.Checked = !MyGrid.inverse;
 				inverseradio.Checked = MyGrid.inverse;
+				Rectradio.Checked = !MyGrid.isTran;
+				Triradio.Checked = MyGrid.isTran;
 
                 Nmaterial = MyGrid.MaterialCount;
 				//Initialze UI

@@ -242,6 +242,86 @@ namespace MMOC.Tests
         }
 
         [Fact]
+        public void SavedTriangularProjectOpensInANewRunAndSavesTheSameFiles()
+        {
+            Menu(f, "menuNew");
+            C<RadioButton>("Triradio").Checked = true;
+            Press(f, "Modifybutton");
+            Press(f, "addElementButton");
+            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60);
+            Press(f, "button9");
+            DefineAndSave();
+            string[] files = Directory.GetFiles(Path.Combine(dir, "p"), "*.dat").Select(Path.GetFileName).ToArray();
+            string[][] first = files.Select(Deck).ToArray();
+
+            Stop(f); // a main window that has made no mesh opens the project with its own outline
+            f = Start();
+            AnswerFile(Path.Combine(dir, "p.vsaft2"));
+            Menu(f, "menuOpen");
+            Assert.Equal(("54", "24", true), (C<Label>("NEleLabel").Text, C<Label>("NnbLabel").Text, C<RadioButton>("Triradio").Checked));
+            Directory.Delete(Path.Combine(dir, "p"), true);
+            Menu(f, "menuSave");
+            Assert.Equal(first, files.Select(Deck));
+        }
+
+        [Fact]
+        public void ClicksOnATriangularMeshActOnTheClickedTriangle()
+        {
+            Menu(f, "menuNew");
+            C<RadioButton>("Triradio").Checked = true;
+            Press(f, "Modifybutton");
+            Press(f, "addElementButton");
+            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60); // corners are nodes 1-6, (60, 10) and (60, 20) nodes 12 and 13
+            Press(f, "button9");
+            GeometryGrid g = Grid;
+            PointF[] n = g.MyDoc.triNodes.Cast<PointF>().ToArray();
+            PointF[] c = g.MyDoc.Elements.Take(g.ElementCount).Select(e => new PointF((n[e.Node1 - 1].X + n[e.Node2 - 1].X
+                + n[e.Node3 - 1].X) / 3, (n[e.Node1 - 1].Y + n[e.Node2 - 1].Y + n[e.Node3 - 1].Y) / 3)).ToArray();
+            int k = 40, m = 7; // triangles away from the grid cells of the same numbers
+
+            // a head from corner 2 to node 13, node 12 between: just those three nodes
+            Page = 5;
+            Press(f, "addboundbutton");
+            Click(60, 0); Click(60, 20);
+            Answer<bcDia>(d => { Check(d, "headRadio"); Set(d, "flowText", "12.5"); });
+            Click(60, 10);
+
+            // hard data at the clicked triangle's centre, then deleted
+            Page = 8;
+            Press(f, "addMeasureButton");
+            Click(c[k].X, c[k].Y);
+            Assert.Equal(new object[] { c[k].X, c[k].Y }, C<DataTable>("measureTable").Rows[0].ItemArray.Take(2));
+            Press(f, "delMeasureButton");
+            Click(c[k].X, c[k].Y);
+            Assert.Equal("0", C<Label>("labelMeasure").Text);
+
+            // Ksx of the clicked triangle in the panel and in elementProDia; shown, each triangle has its own colour
+            Page = 1;
+            Press(f, "OKbutton2"); // the Problem page's Next shows the property selector
+            Page = 4;
+            Get<ComboBox>(g, "ModiMatCombo").SelectedIndex = 2;
+            Answer<MateriaDia>(d => Check(d, "radioButton2"));
+            Answer<ProDia>(d => Check(d, "radioButton1"));
+            Press(f, "ModifyZoneButton");
+            Click(c[k].X, c[k].Y);
+            TextBox t = Get<TextBox>(g, "proText");
+            t.Text = "5";
+            typeof(Control).GetMethod("OnKeyDown", Any).Invoke(t, new object[] { new KeyEventArgs(Keys.Return) });
+            Tool("EleProButton");
+            Answer<elementProDia>(d => Set(d, "valueText", "3"));
+            Click(c[m].X, c[m].Y);
+            float[] ksx = Enumerable.Range(0, c.Length).Select(i => g.MyDoc.getElementPro(i, 0)).ToArray();
+            Assert.Equal(Enumerable.Range(0, c.Length).Select(i => i == k ? 5f : i == m ? 3f : 0f), ksx);
+            g.DrawToBitmap(new Bitmap(g.Width, g.Height), new Rectangle(0, 0, g.Width, g.Height));
+            Assert.Equal(3, Enumerable.Range(0, c.Length).Select(i => g.MyDoc.getElementColor(i)).Distinct().Count());
+
+            DefineAndSave();
+            Assert.Equal(new[] { 2, 12, 13 }, Deck("bc.dat").Skip(1).Where(l => l.Split(' ')[1] == "12.5")
+                .Select(l => int.Parse(l.Split(' ')[0])).OrderBy(i => i));
+            Assert.Contains("14 0 0 0 0 90", Deck("boundary.dat")); // on the leftward edge from corner 3 to 4
+        }
+
+        [Fact]
         public void InverseRunGivesEachTriangleItsMaterialsPriorMean()
         {
             Menu(f, "menuNew");
