@@ -187,6 +187,17 @@ namespace MMOC.Tests
             return Grid.MyDoc.Elements.Take(Grid.ElementCount).Select(e => Area(n[e.Node1 - 1], n[e.Node2 - 1], n[e.Node3 - 1])).ToArray();
         }
 
+        // A new project meshed as an L of triangles: 54 triangles and 40 nodes on the 100 cells, then Next.
+        void NewL()
+        {
+            Menu(f, "menuNew");
+            C<RadioButton>("Triradio").Checked = true;
+            Press(f, "Modifybutton");
+            Press(f, "addElementButton");
+            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60);
+            Press(f, "button9");
+        }
+
         [Fact]
         public void TriangularMeshIsDrawnMeshedAndRefined()
         {
@@ -244,12 +255,7 @@ namespace MMOC.Tests
         [Fact]
         public void SavedTriangularProjectOpensInANewRunAndSavesTheSameFiles()
         {
-            Menu(f, "menuNew");
-            C<RadioButton>("Triradio").Checked = true;
-            Press(f, "Modifybutton");
-            Press(f, "addElementButton");
-            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60);
-            Press(f, "button9");
+            NewL();
             DefineAndSave();
             string[] files = Directory.GetFiles(Path.Combine(dir, "p"), "*.dat").Select(Path.GetFileName).ToArray();
             string[][] first = files.Select(Deck).ToArray();
@@ -267,16 +273,9 @@ namespace MMOC.Tests
         [Fact]
         public void ClicksOnATriangularMeshActOnTheClickedTriangle()
         {
-            Menu(f, "menuNew");
-            C<RadioButton>("Triradio").Checked = true;
-            Press(f, "Modifybutton");
-            Press(f, "addElementButton");
-            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60); // corners are nodes 1-6, (60, 10) and (60, 20) nodes 12 and 13
-            Press(f, "button9");
+            NewL(); // corners are nodes 1-6, (60, 10) and (60, 20) nodes 12 and 13
             GeometryGrid g = Grid;
-            PointF[] n = g.MyDoc.triNodes.Cast<PointF>().ToArray();
-            PointF[] c = g.MyDoc.Elements.Take(g.ElementCount).Select(e => new PointF((n[e.Node1 - 1].X + n[e.Node2 - 1].X
-                + n[e.Node3 - 1].X) / 3, (n[e.Node1 - 1].Y + n[e.Node2 - 1].Y + n[e.Node3 - 1].Y) / 3)).ToArray();
+            PointF[] c = g.getCenters().ToArray();
             int k = 40, m = 7; // triangles away from the grid cells of the same numbers
 
             // a head from corner 2 to node 13, node 12 between: just those three nodes
@@ -324,12 +323,7 @@ namespace MMOC.Tests
         [Fact]
         public void InverseRunGivesEachTriangleItsMaterialsPriorMean()
         {
-            Menu(f, "menuNew");
-            C<RadioButton>("Triradio").Checked = true;
-            Press(f, "Modifybutton");
-            Press(f, "addElementButton");
-            Polygon(0, 0, 60, 0, 60, 30, 30, 30, 30, 60, 0, 60); // 54 triangles on 100 cells
-            Press(f, "button9");
+            NewL(); // 54 triangles on 100 cells
             GeometryGrid g = Grid;
             C<RadioButton>("inverseradio").Checked = true;
             ZoneTwo(2, 1);
