@@ -32,7 +32,7 @@ namespace GeostatisticalLib.Classes
         public SimpleKriging(KrigingData data, int idField) : base(data, idField)
         {
             this.method = "Simple Kriging";
-            var eff = new ModelLineal() { C0 = 0, C1 = 1, Range = 1 };
+            this.KrigingModel = new ModelLineal() { C0 = 0, C1 = 1, Range = 1 };
             CalculateDistances();
         }
 

@@ -30,7 +30,7 @@ namespace GeostatisticalLib.Classes
             this.method = "Trend";
             this.order = order;
 
-            if (order >= 1 || order <= 3)
+            if (order >= 1 && order <= 3)
             {
                 serie = SerieCoef(order);
 
@@ -45,7 +45,7 @@ namespace GeostatisticalLib.Classes
             this.meanValue = meanValue;
             this.order = order;
 
-            if (order >= 1 || order <= 3)
+            if (order >= 1 && order <= 3)
             {
                 serie = SerieCoef(order);
 
@@ -65,7 +65,7 @@ namespace GeostatisticalLib.Classes
         public void SetParameters(ParameterInterpolator parameters)
         {
             this.order = parameters.Index;
-            if (order >= 1 || order <= 3)
+            if (order >= 1 && order <= 3)
             {
                 serie = SerieCoef(order);
 

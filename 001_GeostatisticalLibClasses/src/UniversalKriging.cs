@@ -28,7 +28,7 @@ namespace GeostatisticalLib.Classes
         public UniversalKriging(KrigingData data, int idField): base(data, idField)
         {
             this.method = "Universal Kriging";
-            var eff = new ModelLineal { C0 = 0, C1 = 1, Range = 1 };
+            this.KrigingModel = new ModelLineal { C0 = 0, C1 = 1, Range = 1 };
             CalculateDistances();
         }
 

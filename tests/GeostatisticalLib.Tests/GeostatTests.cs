@@ -116,6 +116,10 @@ namespace GeostatisticalLib.Tests
             Assert.Equal(Plane(50, 50), u[0], 9); // the linear drift reproduces a plane
             Assert.True(u[1] > 0);
             Assert.Equal(new[] { u[1], uk.Interpolate(20, 60, true)[1] }, uk.SurfaceError(new[] { new PointF(50, 50), new PointF(20, 60) }.ToList()));
+
+            // Without a model both take the linear one of range 1: gamma 1 between the two points and to (1, 0), weights 1, 1.
+            Assert.Equal(new[] { 4.0, Math.Round(Math.Sqrt(2), 12) }, new SimpleKriging(Table(0, 0, 1, 2, 0, 3), 1).Interpolate(1, 0, true).Select(v => Math.Round(v, 12)));
+            Assert.Equal(Plane(50, 50), new UniversalKriging(Table(Plane), 1).Interpolate(50, 50, true)[0], 9);
         }
 
         static double Poly(int order, double x, double y)
