@@ -653,7 +653,7 @@ namespace MMOC
 					{
 						for(int k=0;k<16;k++)
 							MyDoc.setElementPro(j,k,elementPro[k,i]);
-						MyDoc.setidm(i,(byte)MyDoc.randomPro[MyDoc.getMaterial(i)-1].model);
+						MyDoc.setidm(j,(byte)MyDoc.randomPro[MyDoc.getMaterial(j)-1].model);
 						break;
 					}
 			}
@@ -673,7 +673,7 @@ namespace MMOC
 					if(MyDoc.getElementID(j)==i+1)
 					{
 						MyDoc.setElementPro(j,kk,elementPro[kk,i]);
-						MyDoc.setidm(i,(byte)MyDoc.randomPro[MyDoc.getMaterial(i)-1].model);
+						MyDoc.setidm(j,(byte)MyDoc.randomPro[MyDoc.getMaterial(j)-1].model);
 						break;
 					}
 			}
@@ -711,8 +711,8 @@ namespace MMOC
 					{
 						for(int j=0;j<17;j++)
 							if(ineed[j])MyDoc.setElementPro(i,j,ranmat[j,i]);
+						MyDoc.setidm(i,(byte)MyDoc.randomPro[mt-1].model);
 					}
-					MyDoc.setidm(i,(byte)MyDoc.randomPro[mt-1].model);
 				}
 			}
 		}
@@ -748,7 +748,7 @@ namespace MMOC
 		{
 			if(MyDoc.isTrangle)
 			{
-                return MyDoc.getElementPro(x, y);
+                return MyDoc.getElementPro(x - 1, y);
 			}
 			else
 			{
@@ -2691,6 +2691,8 @@ namespace MMOC
 						break;
 				}
                 pn.Dispose();
+                hBrush.Dispose();
+                g1.Dispose();
 			}
           
 			if(Editsta==21|Editsta==22|Editsta==40)
@@ -2811,6 +2813,7 @@ namespace MMOC
 					if(cy<=dy){j=dy;dy=cy;cy=j;}
 					i=dx-cx;
 					j=cy-dy;
+					if(i==0&j==0)break;
 					p=(this.Parent.Width-4)*myScale/i;
 					q=(this.Parent.Height-4)*myScale/j;
 					if(p>q)myScale*=q;
@@ -3092,10 +3095,12 @@ namespace MMOC
         {
             try
             {
-                Stream str = System.IO.File.Open(pName + ".vsaft2", System.IO.FileMode.Open);
-                BinaryFormatter bf = new BinaryFormatter();
-                MyDoc = (MmocDoc)(bf.Deserialize(str));
-                str.Close();
+                using (Stream str = System.IO.File.Open(pName + ".vsaft2", System.IO.FileMode.Open))
+                {
+                    BinaryFormatter bf = new BinaryFormatter();
+                    bf.Binder = new ProjectBinder();
+                    MyDoc = (MmocDoc)(bf.Deserialize(str));
+                }
                 MyDoc.isDirty = false;
                 countObservations();
                 return true;
@@ -3113,6 +3118,7 @@ namespace MMOC
 			{
 				Stream str=System.IO.File.Open(pName+"\\trace.mmoc",System.IO.FileMode.Open);
 				BinaryFormatter bf=new BinaryFormatter();
+				bf.Binder=new ProjectBinder();
 				trace=(tracerClass)(bf.Deserialize(str));
 				for(int i=0;i<MyDoc.getNumMeasurement();i++)
 				{
@@ -3172,7 +3178,7 @@ namespace MMOC
 		}
 		public void reject()
 		{
-			openDoc(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)+"\\reje.ttp");
+			opentmp(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)+"\\reje.ttp");
 			Init();
 			this.Refresh();
 			PlotRiver();
@@ -3530,6 +3536,7 @@ namespace MMOC
 					r2y=getNodeXY(klg).Y;
 					g1.DrawLine(pn,r1x,r1y,r2x,r2y);
 				}
+				g1.Dispose();pn.Dispose();Times12.Dispose();timesFamily.Dispose();bbk.Dispose();
 			}
 		}
 		#endregion
@@ -3910,7 +3917,10 @@ namespace MMOC
 		{
 			int p2=0;
 			if(MyDoc.isTrangle)
-				p2=getTriNode((int)x1,(int)y1);
+			{
+				PointF ps=Transfer(x1,y1);
+				p2=getTriNode((int)ps.X,(int)ps.Y);
+			}
 			else                       
 			{
                 Point p1=new Point(0,0);
@@ -4186,9 +4196,9 @@ namespace MMOC
 			nd=new BndNode();
 			for(int i1=0;i1<bcnodeNum;i1++)
 			{
+				nd.nodeDirection=nodeDirection[i1];
 				if(i1==0){nd.nodeNumber=bcnodeNum-1;MyDoc.Bnd.Add(nd);}
 				else {nd.nodeNumber=i1-1;MyDoc.Bnd.Add(nd);}
-				nd.nodeDirection=nodeDirection[i1];
 				for(int j=bndNodenpointer[i1]-1;j>=1;j--)        //the edge's inner nodes from its first corner on
 				{
 					nd.nodeNumber=iniNpointer[i1,j];

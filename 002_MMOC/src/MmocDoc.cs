@@ -918,8 +918,8 @@ namespace MMOC
                         }
                     }
                 }
-                // Always removes at position x, so the entries after x shift down into it.
-                for (int i = x; i < materialCount; i++) randomPro.RemoveAt(x);
+                // Removes every entry from position x on.
+                randomPro.RemoveRange(x, materialCount - x);
             }
             else if (materialCount < x)
             {
@@ -1050,6 +1050,7 @@ namespace MMOC
                                 Boundarys[Boundarys.Count - 1] = m_Bcl;
                                 m_Bcl = bounds[II];
                                 m_Bcl.Bpoint = I;
+                                m_Bcl.Stp = 1;
                                 Boundarys.Add(m_Bcl);
                             }
                         }
@@ -1384,6 +1385,7 @@ namespace MMOC
             Wells.Clear();
             Sources.Clear();
             Sources.Add(new List<WellDefinition>());
+            stressCount = 1;
         }
 
         /// <summary>
@@ -1895,7 +1897,7 @@ namespace MMOC
 			        if (m_ele.isDraw)  iii=true;
 		        }
 		        if (!iii) a=135;
-		        nn=nn+1;
+		        nn=nn-1;
                 iii = false;
 		        if ((i+1<MyGeo.YNum) && (j-1>=0))
 		        {
@@ -2199,13 +2201,14 @@ namespace MMOC
                     m_Ele = m_Elements[I];
                     if (m_Ele.isDraw)
                     {
-                        m_Ele1 = Elements[I];
+                        ii = I + I / nc * (lSpace - 1) + (I % nc >= ln ? lSpace - 1 : 0);
+                        m_Ele1 = Elements[ii];
                         m_Ele.ID = m_Ele1.ID;
                         m_Ele.Node1 = m_Ele1.Node1;
                         m_Ele.Node2 = m_Ele1.Node2;
                         m_Ele.Node3 = m_Ele1.Node3;
                         m_Ele.Node4 = m_Ele1.Node4;
-                        Elements[I] = m_Ele;
+                        Elements[ii] = m_Ele;
                     }
                 }
             }

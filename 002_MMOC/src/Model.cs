@@ -239,4 +239,27 @@ namespace MMOC
             Value = value;
         }
     }
+
+    /// <summary>
+    /// Reads a project file's types: the program's own and the lists, tables, primitives and drawing values they
+    /// hold. Any other type in the file stops the read.
+    /// </summary>
+    public class ProjectBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        static readonly Type[] plain = { typeof(string), typeof(System.Collections.ArrayList), typeof(System.Collections.Hashtable), typeof(PointF), typeof(Point), typeof(Color) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type t = Type.GetType(typeName + ", " + assemblyName);
+            if (t == null || !allowed(t)) throw new System.Runtime.Serialization.SerializationException("A project holds no " + typeName);
+            return t;
+        }
+
+        static bool allowed(Type t)
+        {
+            if (t.IsArray) return allowed(t.GetElementType());
+            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && allowed(t.GetGenericArguments()[0]);
+            return t.Assembly == typeof(ProjectBinder).Assembly || t.IsPrimitive || Array.IndexOf(plain, t) >= 0;
+        }
+    }
 }

@@ -105,7 +105,8 @@ namespace MMOC
 
 			this.hasimport=imported;
 			this.nele=nee;
-			this.gg=tt;
+			// The dialog edits copies of the zones: OK hands them back through Gen, Cancel drops them.
+			this.gg=tt.ConvertAll(r => { ranClass c=new ranClass(0){color=r.color,isHomo=r.isHomo,model=r.model,Kriging=r.Kriging,CR=r.CR,MC=r.MC,NumMC=r.NumMC}; r.Rounds.CopyTo(c.Rounds,0); return c; });
 			this.dx=xd;
 			this.dy=yd;
 			this.nx=xs;
@@ -592,6 +593,7 @@ namespace MMOC
 						for(int nm=0;nm<17;nm++) 
 							tmBool[nm]=true;
 						needModi.Add(tmBool);
+						tmBool=new bool[17];
 						continue;
 					}
 					// Otherwise a property counts as unchanged only when its mean, covariance
@@ -773,6 +775,9 @@ namespace MMOC
 			ConditionalRealizationCheckBox.Checked=gg[selMat].CR;
 			MonteCarloCheckBox.Checked=gg[selMat].MC;
 			numMC.Value=gg[selMat].NumMC;
+			krigingCheckBox.CheckedChanged-=new EventHandler(Kring_CheckedChanged);
+			ConditionalRealizationCheckBox.CheckedChanged-=new EventHandler(ConditionalRealizationCheckBox_CheckedChanged);
+			MonteCarloCheckBox.CheckedChanged-=new EventHandler(MonteCarloCheckBox_CheckedChanged);
 			krigingCheckBox.CheckedChanged+=new EventHandler(Kring_CheckedChanged);
 			ConditionalRealizationCheckBox.CheckedChanged+=new EventHandler(ConditionalRealizationCheckBox_CheckedChanged);
 			MonteCarloCheckBox.CheckedChanged+=new EventHandler(MonteCarloCheckBox_CheckedChanged);		
@@ -861,7 +866,7 @@ namespace MMOC
 			}
 			else if(e.Column.ColumnName=="Variance(ln)")
 			{
-				if(e.Row["Variance(ln)"] != System.DBNull.Value) 
+				if(e.Row["Mean(ln)"] != System.DBNull.Value) 
 				{
 					v1=(float)(e.ProposedValue);v2=(float)(e.Row["Mean(ln)"]);
 					Utility.getmv(ref m,ref v,v2,v1);

@@ -98,8 +98,10 @@ namespace MMOC
             {
                 try
                 {
-                    tin.Add(Convert.ToDouble(this.dataGridView_Qt[0, i].Value));
-                    Qin.Add(Convert.ToDouble(this.dataGridView_Qt[1, i].Value));
+                    // Both cells are read before either list grows, so a bad cell leaves the pair at 0, 0.
+                    double t = Convert.ToDouble(this.dataGridView_Qt[0, i].Value), q = Convert.ToDouble(this.dataGridView_Qt[1, i].Value);
+                    tin.Add(t);
+                    Qin.Add(q);
                 }
                 catch
                 {

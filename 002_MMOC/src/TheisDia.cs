@@ -1208,7 +1208,7 @@ namespace MMOC
 		/// Exponential integral E1(x), the Theis well function W(u). Below 1e-30 only -γ - ln x is
 		/// used. Up to -ln(eps) (about 16.6) it uses the alternating power series, stopping once a
 		/// term drops below eps times the running sum. Above that it uses the asymptotic series
-		/// e^-x/x·(1 + Σ k!/x^k), cut off where the terms stop shrinking.
+		/// e^-x/x·(1 + Σ (-1)^k k!/x^k), cut off where the terms stop shrinking.
 		/// </summary>
 		private double ei(double x)
 		{
@@ -1257,12 +1257,12 @@ namespace MMOC
 					{
 
 						double temp=g;
-						g=g*i/x;
-						if(g<eps)
+						g=-g*i/x;
+						if(Math.Abs(g)<eps)
 						{
 							break;
 						}
-						else if(g<temp)sum+=g;
+						else if(Math.Abs(g)<Math.Abs(temp))sum+=g;
 						else
 						{
 							sum-=temp;
@@ -1350,7 +1350,7 @@ namespace MMOC
 			saveFileDialog.Filter = "Theis analysis data files (*.tes)|*.tes";
 			saveFileDialog.FilterIndex = 0 ;
 			saveFileDialog.RestoreDirectory = true ;
-			openFileDialog.Title ="Open Theis analysis files";
+			saveFileDialog.Title ="Save Theis analysis files";
 			if(saveFileDialog.ShowDialog()==DialogResult.OK)
 			{
 				try
@@ -1386,9 +1386,10 @@ namespace MMOC
 			openFileDialog.Title ="Load Theis analysis data files";
 			if(openFileDialog.ShowDialog()==DialogResult.OK)
 			{
+				StreamReader sr=null;
 				try
 				{
-					StreamReader sr=File.OpenText(openFileDialog.FileName);
+					sr=File.OpenText(openFileDialog.FileName);
 					this.textFile.Text=sr.ReadLine();
 					this.texPrate.Text=sr.ReadLine();
 					this.textPx.Text=sr.ReadLine();
@@ -1411,27 +1412,27 @@ namespace MMOC
 						tempd = tempd.TrimStart(new Char[]{' '});
 						tempspl=tempd.IndexOf(' ');
 						tempdd=tempd.Substring(0,tempspl);
-						newrow["X"]=Convert.ToSingle(tempdd);
+						newrow["X"]=Convert.ToDouble(tempdd);
 						tempd=tempd.Remove(0,tempspl);
 						tempd = tempd.TrimStart(new Char[]{' '});
 						tempspl=tempd.IndexOf(' ');
 						tempdd=tempd.Substring(0,tempspl);
-						newrow["Y"]=Convert.ToSingle(tempdd);
+						newrow["Y"]=Convert.ToDouble(tempdd);
 						if(this.istime)
 						{
 							tempd=tempd.Remove(0,tempspl);
 							tempd = tempd.TrimStart(new Char[]{' '});
 							tempspl=tempd.IndexOf(' ');
 							tempdd=tempd.Substring(0,tempspl);
-							newrow["Start Time"]=Convert.ToSingle(tempdd);
+							newrow["Start Time"]=Convert.ToDouble(tempdd);
 							tempd=tempd.Remove(0,tempspl);
 							tempd = tempd.TrimStart(new Char[]{' '});
 							tempspl=tempd.IndexOf(' ');
 							tempdd=tempd.Substring(0,tempspl);
-							newrow["End Time"]=Convert.ToSingle(tempdd);
+							newrow["End Time"]=Convert.ToDouble(tempdd);
 						}	
 						tempd=tempd.Remove(0,tempspl);
-						newrow["Initial head"]=Convert.ToSingle(tempd);
+						newrow["Initial head"]=Convert.ToDouble(tempd);
 						obvTable.Rows.Add(newrow);
 					}
 					
@@ -1439,6 +1440,10 @@ namespace MMOC
 				catch
 				{
 					MessageBox.Show("Read data error!");
+				}
+				finally
+				{
+					if(sr!=null)sr.Close();
 				}
 			}
 		}

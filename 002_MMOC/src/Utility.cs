@@ -896,17 +896,21 @@ namespace MMOC
 
 
 
+            StreamReader sr1 = null;
+
             try
 
             {
 
-                StreamReader sr1 = File.OpenText(fname);
+                sr1 = File.OpenText(fname);
 
                 string[] values;
 
                 // The first line holds the element count. Convert.ToInt16 throws for values above
                 // 32767 or non-numeric text, which ends the import through the catch.
                 int range = Convert.ToInt16(sr1.ReadLine());
+
+                int extra = 0; // lines of each block past the model's elements, skipped
 
                 DialogResult result;
 
@@ -925,7 +929,7 @@ namespace MMOC
 
                     {
 
-                        if (range > nele) range = nele;
+                        if (range > nele) { extra = range - nele; range = nele; }
 
                     }
 
@@ -934,6 +938,8 @@ namespace MMOC
                     {
 
                         // close busy dialog
+
+                        sr1.Close();
 
                         dlg.Dispose();
 
@@ -949,9 +955,10 @@ namespace MMOC
 
                 int i=0;
 
-                // The file is read as four consecutive blocks of nele lines each. Every line
-                // carries four values, written into rows 0-3, 4-7, 8-11 and 12-15 of prop.
-                while (i < nele)
+                // The file is read as four consecutive blocks of one line per element it declares.
+                // The first range lines of each carry four values, written into rows 0-3, 4-7,
+                // 8-11 and 12-15 of prop.
+                while (i < range)
 
                 {
 
@@ -977,9 +984,11 @@ namespace MMOC
 
 
 
+                for (int s = 0; s < extra; s++) sr1.ReadLine();
+
                 int j=0;
 
-                while (j < nele)
+                while (j < range)
 
                 {
 
@@ -1007,9 +1016,11 @@ namespace MMOC
 
 
 
+                for (int s = 0; s < extra; s++) sr1.ReadLine();
+
                 int k=0;
 
-                while (k < nele)
+                while (k < range)
 
                 {
 
@@ -1031,9 +1042,11 @@ namespace MMOC
 
 
 
+                for (int s = 0; s < extra; s++) sr1.ReadLine();
+
                 int l = 0;
 
-                while (l < nele)
+                while (l < range)
 
                 {
 
@@ -1074,6 +1087,8 @@ namespace MMOC
                 MessageBox.Show(win, "Cannot import material file", "Warning",
 
                                   MessageBoxButtons.OK, MessageBoxIcon.Warning);
+
+                if (sr1 != null) sr1.Close();
 
                 // close busy dialog
 

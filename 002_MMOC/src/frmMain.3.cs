@@ -249,13 +249,16 @@ namespace MMOC
 			else
 			{
                 // Leaving mesh mode resets solver choices to their defaults: forward run, storage
-                // scheme index 2, first output-time option.
-                forwardradio.Checked = true;
-                inverseradio.Checked = false;
-                schemeCombo.SelectedIndex = 2;
-                dtCombo.SelectedIndex = 0;
-                schmeButton1.Checked = false;
-                schemeButton2.Checked = true;
+                // scheme index 2, first output-time option. An opened project (ifs false) keeps its own.
+                if (ifs)
+                {
+                    forwardradio.Checked = true;
+                    inverseradio.Checked = false;
+                    schemeCombo.SelectedIndex = 2;
+                    dtCombo.SelectedIndex = 0;
+                    schmeButton1.Checked = false;
+                    schemeButton2.Checked = true;
+                }
 
                 menuItem15.Enabled = true;
 				menuItem26.Enabled = true;
@@ -279,8 +282,8 @@ namespace MMOC
 				colNum.Enabled = false;
 
                 // The initial conditions belong to the old mesh, so they are dropped before the
-                // geometry is reset.
-                iniList.Clear();
+                // geometry is reset; an opened project's stay.
+                if (ifs) iniList.Clear();
 
                 MyGrid.initGeometry();
 				MyGrid.Refresh();
@@ -375,7 +378,8 @@ namespace MMOC
             {
                 // The row handler allows MyGrid to be null, for when it fires during form setup.
                 if (MyGrid != null)
-                    MyGrid.RowSpace = Convert.ToSingle(x.Text);
+                    try { MyGrid.RowSpace = Convert.ToSingle(x.Text); }
+                    catch (FormatException) { MessageBox.Show("Wrong data!"); }
             }
         }
 
@@ -384,7 +388,8 @@ namespace MMOC
             TextBox x = (TextBox)sender;
             if (x.Text.TrimStart(' ') != "")
             {
-                MyGrid.ColumnSpace = Convert.ToSingle(x.Text);
+                try { MyGrid.ColumnSpace = Convert.ToSingle(x.Text); }
+                catch (FormatException) { MessageBox.Show("Wrong data!"); }
             }
         }
 
@@ -476,7 +481,7 @@ namespace MMOC
 
                 try
                 {
-                    System.Diagnostics.Process pro = System.Diagnostics.Process.Start(start);
+                    System.Diagnostics.Process.Start(start).Dispose();
                 }
                 catch (Exception ex)
                 {
@@ -639,6 +644,7 @@ namespace MMOC
 					menuItem1.MenuItems[7].Text = "&1 " + projectName;
                 }
             }
+            pKey.Close();
 		}
 
 		private void openOldPrj(object sender, EventArgs e)
@@ -677,6 +683,7 @@ namespace MMOC
                     menuItem1.MenuItems[6 + id].Text = "&" + id.ToString() + " " + regKeyString.ToString();
 
                 }
+                pKey.Close();
 
 				openPrj();
 			}
@@ -826,7 +833,9 @@ namespace MMOC
                 statusBar.Panels[0].Text = "";
 				Acceptbutton.Enabled = false;
 
-                initMaxNum.Value = MyGrid.NodeCount;
+                // A project saved before its mesh was made has no nodes yet, as in changeStatus.
+                if (MyGrid.ElementCount > 0)
+                    initMaxNum.Value = MyGrid.NodeCount;
                 MyGrid.isanyele();
                 MyGrid.showModiMa(comboBox1.SelectedIndex == 2 | comboBox1.SelectedIndex == 3);
 				changeMenu(false);
@@ -945,8 +954,8 @@ namespace MMOC
 
         private void menuAddLine_Click(object sender, System.EventArgs e)
         {
-            // Editing lines on a meshed grid throws the mesh away. Choosing No keeps the mesh but
-            // still enters line mode.
+            // Editing lines on a meshed grid throws the mesh away. Choosing No keeps the mesh and
+            // leaves line mode off.
             if (MyGrid.docStatus)
             {
                 DialogResult answer = MessageBox.Show("You will lose all data related to geometry! \n Do you want to proceed?", "Warning",
@@ -958,6 +967,7 @@ namespace MMOC
                     Modifybutton_Click(sender, e);
                     changeStatus(false, true);
                 }
+                else return;
             }
             AddLine();
         }
@@ -983,6 +993,7 @@ namespace MMOC
                     MyGrid.docStatus = false;
                     changeStatus(false, true);
                 }
+                else return;
             }
             CutLine();
         }

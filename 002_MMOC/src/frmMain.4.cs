@@ -591,23 +591,29 @@ namespace MMOC
             if (ofd.ShowDialog() == DialogResult.OK)
             {
                 StreamReader sr;
-                // This method has no try or finally, so a short or badly formatted file throws
-                // here. The reader and the wait dialog are then left open.
+                // A short or badly formatted file throws here; the reader and the wait dialog are
+                // closed all the same.
                 sr = File.OpenText(ofd.FileName);
                 string readin;
                 waitdia wait = new waitdia();
                 wait.Show();
-                readin = sr.ReadLine();
-                float d;
-                for (int i = 0; i < MyGrid.ElementCount; i++)
+                try
                 {
                     readin = sr.ReadLine();
-                    d = Convert.ToSingle(readin);
-                    if (MyGrid.istrace)
-                        MyGrid.trace.setDnapl(i, d);
+                    float d;
+                    for (int i = 0; i < MyGrid.ElementCount; i++)
+                    {
+                        readin = sr.ReadLine();
+                        d = Convert.ToSingle(readin);
+                        if (MyGrid.istrace)
+                            MyGrid.trace.setDnapl(i, d);
+                    }
                 }
-                sr.Close();
-                wait.Dispose();
+                finally
+                {
+                    sr.Close();
+                    wait.Dispose();
+                }
             }
         }
 		private void initButton_Click(object sender, System.EventArgs e)
@@ -617,9 +623,10 @@ namespace MMOC
 			// the minimum must not exceed the maximum.
 			if((initMinNum.Value<=initMaxNum.Value)&&(initMaxNum.Value<=(decimal)MyGrid.NodeCount))
 			{
-				// Convert.ToSingle throws on text that is not a number. This handler does not
-				// catch that error.
-				float val = Convert.ToSingle(initText.Text);
+				// Text that is not a number is refused with a message.
+				float val;
+				try { val = Convert.ToSingle(initText.Text); }
+				catch (FormatException) { MessageBox.Show("Wrong data!"); return; }
 
                 int d = initCombo.SelectedIndex;
                 

@@ -77,8 +77,9 @@ namespace MMOC
             Microsoft.Win32.RegistryKey rr = Microsoft.Win32.Registry.CurrentUser;
             string s = "Control Panel\\Desktop\\WindowMetrics";
             Microsoft.Win32.RegistryKey rrk = rr.OpenSubKey(s);
-            // AppliedDPI is read from the current user's desktop metrics and cast directly to int.
-            int iDpi = (int)rrk.GetValue("AppliedDPI");
+            // AppliedDPI is read from the current user's desktop metrics; without it the screen has the standard 96 DPI.
+            int iDpi = rrk == null ? 96 : Convert.ToInt32(rrk.GetValue("AppliedDPI", 96));
+            if (rrk != null) rrk.Close();
             // The font size falls as DPI rises: at 96 DPI the ratio is 864/96 = 9 pt, and at 144
             // DPI it is 6 pt.
             float ratio = (float)864 / (float)iDpi;
@@ -232,6 +233,7 @@ namespace MMOC
                 object obj = toolShow.GetValue("IsShow");
                 // The value is stored as a string ("True" or "False", written by appClose).
                 op = (string)toolShow.GetValue("IsShow");
+                toolShow.Close();
             }
             // The toolbar follows the saved choice (shown when none is saved yet), so the menu check and the toolbar agree.
             toolBar.Visible = menuItem17.Checked = op != "False";
@@ -263,6 +265,7 @@ namespace MMOC
                 menufile = new MenuItem("-");
                 menuItem1.MenuItems.Add(6 + i, menufile);
             }
+            if (local != null) local.Close();
 
                 //Tecplot的名称   
                 name = "Software\\MMOC\\TECPLOT";
@@ -272,6 +275,7 @@ namespace MMOC
                 if (local1 != null)
                 {
                     tecplotname = (string)local1.GetValue("Name");
+                    local1.Close();
                     if (!(System.IO.File.Exists(tecplotname))) System.Windows.Forms.MessageBox.Show("Cannot locate Tecplot!\n Please set with Help->Tecplot Location.");
                 }
                 statusPanel.BorderStyle = StatusBarPanelBorderStyle.Sunken;

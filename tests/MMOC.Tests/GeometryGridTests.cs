@@ -134,6 +134,30 @@ namespace MMOC.Tests
             Assert.Equal(new[] { 7, 1, 2, 3, 4, 5, 6, 12, 18, 24, 30, 29, 28, 27, 26, 25, 19, 13 }, g.BC().Select(b => b.Item1));
             Assert.False(g.isBoundaryNode(8));
             Assert.True(g.isBoundaryNode(12));
+
+            // an outline that starts at a corner with a cell above left of the first: its first node turns that way
+            Grid h = NewGrid(3, 2);
+            h.ActStaus = 1;
+            foreach (var (x, y) in new[] { (15f, 2.5f), (5f, 7.5f), (15f, 7.5f) }) h.Click(x, y);
+            h.docStatus = true;
+            h.reData();
+            h.createBoundNode();
+            int nn = 0, kobe = 0, kodc = 0; float an = 0;
+            h.getBC(0, ref nn, ref kobe, ref kodc, ref an);
+            Assert.Equal((4, 225f), (nn, an));
+        }
+
+        [Fact]
+        public void ColumnSplitInTwoKeepsEachCellInItsColumn()
+        {
+            Grid g = NewGrid(3, 2);
+            g.ActStaus = 1; // elements by element: all but the bottom right one
+            foreach (var (x, y) in new[] { (5f, 2.5f), (15f, 2.5f), (5f, 7.5f), (15f, 7.5f), (25f, 7.5f) }) g.Click(x, y);
+            Answer<lineDia>(d => { Check(d, "partsRadio"); Set(d, "valueText", "2"); });
+            g.getLinePro();
+            g.ActStaus = 21;
+            g.Click(g.At(5, 0) + new Size(0, 10)); // the margin below column 1
+            Assert.Equal(new[] { 0, 1, 2, 4, 5, 6, 7 }, Enumerable.Range(0, 8).Where(g.isElement));
         }
 
         [Fact]

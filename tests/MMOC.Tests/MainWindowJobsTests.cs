@@ -174,6 +174,8 @@ namespace MMOC.Tests
             float fill = Math.Min(g.Parent.Width - 4, g.Parent.Height - 4) / (50 * Get<float>(g, "Oratio"));
             Drag(0, 50, 50, 0);
             Assert.Equal(fill, Get<float>(g, "myScale"), 1);
+            Click(20, 20); // a click without a drag keeps the scale
+            Assert.Equal(fill, Get<float>(g, "myScale"), 1);
 
             Page = 0;
             Press(f, "button9"); // Next: the mesh of the elements drawn
@@ -380,7 +382,8 @@ namespace MMOC.Tests
             Press(f, "OKbutton2"); // the Problem page's Next shows the property selector
             Page = 4;
             GeometryGrid g = Grid;
-            C<NumericUpDown>("numericZones").Value = 3;
+            C<NumericUpDown>("numericZones").Value = 6;
+            C<NumericUpDown>("numericZones").Value = 3; // every material past the third goes
             C<NumericUpDown>("materialNum").Value = 2;
             Assert.Equal((3, 2, Color.FromArgb(128, 255, 0, 0)), (g.MaterialCount, g.currentMaterial, C<Button>("colorButton").BackColor));
             AnswerColor(Color.FromArgb(10, 20, 30));
@@ -494,7 +497,7 @@ namespace MMOC.Tests
             Press(f, "ImportButton");
             Assert.Equal("Number of elements doesn't match your model.  \n Do you want to proceed?", said);
             Assert.Equal(float.Parse(mat[0].Split(' ')[0]), Pro(0)[0]);
-            file = Path.Combine(dir, "mat100.dat"); // the declined file stays open (Utility.importRandomMat)
+            file = Path.Combine(dir, "mat100.dat");
             File.WriteAllLines(file, lines(100));
             AnswerFile(file);
             Press(f, "ImportButton");
@@ -502,6 +505,20 @@ namespace MMOC.Tests
             Assert.Equal((0.3f, 0.1f, 0.05f), (Pro(2)[7], Pro(4)[7], Pro(15)[7]));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 1 }, Enumerable.Range(0, 5).Select(i => Grid.MyDoc.getidm(i)));
             Assert.True(C<Button>("DefButton").Enabled);
+            // taken at the warning: a file of more elements gives each its own line of every block; one of fewer, those it has
+            foreach (int n in new[] { 101, 99 })
+            {
+                File.WriteAllLines(file, lines(n));
+                said = null;
+                EventHandler failed = null;
+                AnswerMessage("Yes", s => failed = AnswerMessage("OK", t => said = t));
+                AnswerFile(file);
+                Press(f, "ImportButton");
+                Application.Idle -= failed;
+                Assert.Null(said);
+                Assert.Equal((99f, 0.05f, (byte)3), (Pro(0)[98], Pro(15)[98], Grid.MyDoc.getidm(98)));
+                Assert.Equal(n > 100 ? 100f : 0f, Pro(0)[99]);
+            }
             Page = 1;
             C<ComboBox>("comboBox1").SelectedIndex = 2; // the tracer problem of an inverse run gets a Dnapl content per element
             Press(f, "OKbutton2");
@@ -642,9 +659,11 @@ namespace MMOC.Tests
                 Check(d, "HeteButton");
                 var t = Get<DataTable>(d, "MaterialTable");
                 t.Rows[0]["Mean(ln)"] = (float)Math.Log(5); t.Rows[0]["Variance(ln)"] = 0.5f;
+                Get<ComboBox>(d, "comboModel").SelectedIndex = 1; // zone 2's model
                 Press(d, "button1");
                 AnswerMessage("OK");
             });
+            Assert.Equal(new[] { "1", "0" }, Deck("CM_material.dat").Skip(101).Take(2).Select(l => l.Split(' ')[4])); // each zone's own
             string[] k = Deck("CM_k_plot.dat").Skip(2).Select(l => l.Split(' ')[2]).ToArray();
             Assert.Equal(Deck("CM_material.dat").Skip(1).Take(100).Select(l => l.Split(' ')[0]), k);
             Assert.NotEqual(k[0], k[1]);

@@ -58,6 +58,12 @@ namespace MMOC.Tests
             Assert.True(f.Visible && C<ToolBar>("toolBar").Visible);
             Assert.False(C<MenuItem>("menuSave").Enabled);
             Assert.False(C<TabControl>("tabControl").Visible || C<Panel>("gridPanel").Visible); // until a project is open
+
+            // a profile without AppliedDPI starts as at the standard 96 DPI
+            Stop(f);
+            Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop\WindowMetrics", true).DeleteValue("AppliedDPI");
+            f = new frmMain();
+            Assert.Equal(9f, C<TabControl>("tabControl").Font.Size);
         }
 
         [Fact]
@@ -72,6 +78,13 @@ namespace MMOC.Tests
             typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rows, new object[] { new KeyPressEventArgs('\r') });
             Assert.Equal(new float[] { 0, 10, 20, 30, 40 }, Grid.ColSpaces.Select(s => s.space));
             Assert.Equal(new float[] { 0, 5, 10, 15 }, Grid.RowSpaces.Select(s => s.space));
+            string said = null; // a spacing that is no number is said to be wrong and changes nothing
+            rows.Text = "1-2";
+            AnswerMessage("OK", s => said = s);
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rows, new object[] { new KeyPressEventArgs('\r') });
+            Assert.Equal("Wrong data!", said);
+            Assert.Equal(new float[] { 0, 5, 10, 15 }, Grid.RowSpaces.Select(s => s.space));
+            rows.Text = "5";
 
             // one column and one row widened in SpaceDia
             Answer<SpaceDia>(d => { Get<DataGridView>(d, "spaceGrid").Rows[1].Cells[0].Value = "20"; Press(d, "OKbutton"); });
@@ -88,6 +101,13 @@ namespace MMOC.Tests
             Assert.False(C<Button>("Acceptbutton").Enabled || C<NumericUpDown>("rowNum").Enabled || C<MenuItem>("menuItem15").Enabled);
             Assert.True(C<MenuItem>("menuItem25").Enabled && C<ToolBarButton>("BoundButton").Enabled && C<Button>("Modifybutton").Enabled);
             Assert.Equal(20m, C<NumericUpDown>("initMaxNum").Value);
+            object act = Get<object>(Grid, "Editsta"); // No at the geometry warning: the mesh stays and no line mode starts
+            foreach (string m in new[] { "menuAddLine", "menuCutLine" })
+            {
+                AnswerMessage("No");
+                Menu(f, m);
+                Assert.Equal((true, act), (Grid.docStatus, Get<object>(Grid, "Editsta")));
+            }
             Press(f, "button1"); // Back
             Assert.Equal(0, Page);
             Press(f, "button9"); // Next
@@ -176,6 +196,15 @@ namespace MMOC.Tests
         [Fact]
         public void OpenedFlowProjectIsDrawn()
         {
+            // a project saved before its mesh was made (one from elsewhere) opens with its own settings, unchanged
+            Menu(f, "menuNew");
+            Check(f, "inverseradio");
+            Grid.saveDoc(Path.Combine(dir, "n"));
+            AnswerMessage("No"); // this new project's changes
+            AnswerFile(Path.Combine(dir, "n.vsaft2"));
+            Menu(f, "menuOpen");
+            Assert.Equal((true, false), (C<RadioButton>("inverseradio").Checked, C<bool>("isDirty")));
+
             NewAccepted();
             C<NumericUpDown>("numericZones").Value = 3; // opening draws the zones before the grid is sized
             C<TextBox>("tolText").Text = "0.001";

@@ -168,6 +168,18 @@ namespace MMOC.Tests
             Assert.Equal("3 50", nodes);
             Assert.Equal(new[] { 0.0, 10 }, RiverDia.tin);
 
+            // a row whose discharge is no number is kept as 0, 0, so times and discharges stay in step
+            Answer<RiverDia>(d =>
+            {
+                ((NumericUpDown)d.Controls.Find("numericUpDown_nflood_value", true)[0]).Value = 3;
+                DataGridView q = (DataGridView)d.Controls.Find("dataGridView_Qt", true)[0];
+                q[0, 2].Value = "20"; q[1, 2].Value = "x";
+                Press(d, "Button_Save");
+            });
+            Menu(f, "menuEditRiver");
+            Assert.Equal(new[] { 0.0, 10, 0 }, RiverDia.tin);
+            Assert.Equal(new[] { 5.0, 8, 0 }, RiverDia.Qin);
+
             Menu(f, "menuCutRiver"); // deleted, and the project's river.dat at once
             Assert.Empty(Grid.River);
             Assert.Empty(Deck("river.dat")[0]);
@@ -193,6 +205,11 @@ namespace MMOC.Tests
             AnswerMessage("OK", s => said = s);
             Press(f, "initButton");
             Assert.Equal("Number wrong", said);
+            C<NumericUpDown>("initMinNum").Value = 1;
+            C<TextBox>("initText").Text = "x"; // no number: said so, nothing set
+            AnswerMessage("OK", s => said = s);
+            Press(f, "initButton");
+            Assert.Equal("Wrong data!", said);
             var ini = C<System.ComponentModel.BindingList<initCon>>("iniList");
             Assert.Equal((0f, 2f, 5.5f, 2f, 5.5f, 0f), (ini[10].Head, ini[10].Solute, ini[11].Head, ini[11].Solute, ini[21].Head, ini[22].Head));
 
@@ -363,7 +380,7 @@ namespace MMOC.Tests
             Assert.True(C<ToolBar>("toolBar").Visible && C<MenuItem>("menuItem17").Checked);
             Assert.Equal(26, C<TabControl>("tabControl").Top);
             f.Close();
-            Assert.Equal("True", k.GetValue("IsShow"));
+            Assert.Equal("True", Registry.CurrentUser.OpenSubKey(@"Software\MMOC\ToolBar").GetValue("IsShow")); // opened anew: under Mono, the start closing the key ends k
         }
 
         [Fact]

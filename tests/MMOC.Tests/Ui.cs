@@ -74,8 +74,9 @@ namespace MMOC.Tests
             Application.Idle += h;
         }
 
-        // Answers the next message box by its text: the button with the given caption, and keeps what it said.
-        public static void AnswerMessage(string button, Action<string> said = null)
+        // Answers the next message box by its text: the button with the given caption, and keeps what it said. The handler
+        // is returned, to be taken off Application.Idle where no box may come.
+        public static EventHandler AnswerMessage(string button, Action<string> said = null)
         {
             EventHandler h = null;
             h = (s, e) =>
@@ -90,6 +91,7 @@ namespace MMOC.Tests
                     }
             };
             Application.Idle += h;
+            return h;
         }
 
         // Answers the next Open/Save file dialog with a path: under Mono the dialog is a form of its own (CommonDialog's
