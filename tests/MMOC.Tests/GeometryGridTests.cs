@@ -148,7 +148,7 @@ namespace MMOC.Tests
         }
 
         [Fact]
-        public void ColumnSplitInTwoKeepsEachCellInItsColumn()
+        public void LinesSplitAndInsertedKeepEachCellInPlace()
         {
             Grid g = NewGrid(3, 2);
             g.ActStaus = 1; // elements by element: all but the bottom right one
@@ -158,6 +158,13 @@ namespace MMOC.Tests
             g.ActStaus = 21;
             g.Click(g.At(5, 0) + new Size(0, 10)); // the margin below column 1
             Assert.Equal(new[] { 0, 1, 2, 4, 5, 6, 7 }, Enumerable.Range(0, 8).Where(g.isElement));
+            // one row line 2 above the bottom: the bottom row's cells are in both of its parts
+            Answer<lineDia>(d => { Check(d, "distanceRadio"); Set(d, "valueText", "2"); });
+            g.getLinePro();
+            g.ActStaus = 21;
+            g.Click(g.At(0, 2.5f) + new Size(-10, 0)); // the margin left of row 1
+            Assert.Equal(new float[] { 0, 2, 5, 10 }, g.RowSpaces.Select(r => r.space));
+            Assert.Equal(new[] { 0, 1, 2, 4, 5, 6, 8, 9, 10, 11 }, Enumerable.Range(0, 12).Where(g.isElement));
         }
 
         [Fact]
