@@ -20,10 +20,12 @@ if [ -z "${DISPLAY:-}" ]; then
   export DISPLAY=:98; sleep 2
 fi
 # The printer: CUPS (cupsd, started when none runs) and its PDF printer, added when there is none (the PDF lands in ~/PDF).
-if ! pgrep -x cupsd >/dev/null; then
-  cupsd -f & pids="$pids $!"
-  while kill -0 $! && ! lpstat -r | grep -q "is running"; do sleep 1; done
-fi
+# One that an installer started may still be starting, so this waits until the scheduler answers.
+for i in $(seq 60); do
+  lpstat -r 2>/dev/null | grep -q "is running" && break
+  pgrep -x cupsd >/dev/null || { cupsd -f & pids="$pids $!"; }
+  sleep 1
+done
 lpstat -p >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
 cd 002_MMOC/bin/Release
 mono MMOC.exe "$@"
