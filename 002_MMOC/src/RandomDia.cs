@@ -106,7 +106,12 @@ namespace MMOC
 			this.hasimport=imported;
 			this.nele=nee;
 			// The dialog edits copies of the zones: OK hands them back through Gen, Cancel drops them.
-			this.gg=tt.ConvertAll(r => { ranClass c=new ranClass(0){color=r.color,isHomo=r.isHomo,model=r.model,Kriging=r.Kriging,CR=r.CR,MC=r.MC,NumMC=r.NumMC}; r.Rounds.CopyTo(c.Rounds,0); return c; });
+			this.gg=tt.ConvertAll(r =>
+			{
+				ranClass c=new ranClass(0){color=r.color,isHomo=r.isHomo,model=r.model,Kriging=r.Kriging,CR=r.CR,MC=r.MC,NumMC=r.NumMC};
+				r.Rounds.CopyTo(c.Rounds,0);
+				return c;
+			});
 			this.dx=xd;
 			this.dy=yd;
 			this.nx=xs;
