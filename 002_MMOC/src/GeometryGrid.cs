@@ -1192,7 +1192,7 @@ namespace MMOC
         private void PaintHandler(Object sender,PaintEventArgs ee)  //在屏幕上画图之和相关函数
         {
                 Size = new Size(PicWid, PicHei);
-				int d,e,g,h;
+				int d,e;
 				float alen;
 
 				string s;
@@ -1202,8 +1202,6 @@ namespace MMOC
 				/*描述元素行列数*/
                 d=MyDoc.XNum;
 				e=MyDoc.YNum;
-				g=MyDoc.Colcenters().Count;
-				h=MyDoc.Rowcenters().Count;
 
                 if (MyDoc.Status)
                     label1.Text = "Solution  Domain:";
@@ -4764,7 +4762,6 @@ namespace MMOC
 				#region 执行zgp.exe文件
 				string tt;
 				tt=System.IO.Path.GetDirectoryName(Application.ExecutablePath);//获得包含zgp.exe的目录
-				string nowDic=Directory.GetCurrentDirectory();//获得当前目录
 				ProcessStartInfo zTir=new ProcessStartInfo();
 				zTir.FileName=tt+"\\zgp.exe";
 				zTir.Arguments="my.rg2 my.mh2";

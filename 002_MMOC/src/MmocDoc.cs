@@ -1338,7 +1338,6 @@ namespace MMOC
             if (nn > stressCount)
             {
                 float tmax = Convert.ToSingle(simulationtime["tmax"]);
-                List<List<float>> tt = new List<List<float>>();
                 for (int i = stressCount; i < nn; i++)
                 {
                     List<WellDefinition> m_w = new List<WellDefinition>();
@@ -1426,7 +1425,6 @@ namespace MMOC
         /// </summary>
         public void addSource(int i, WellDefinition source)
         {
-            int j = Sources[i].Count;
             WellDefinition m_source = new WellDefinition();
 
             m_source.QEnd = source.QEnd;

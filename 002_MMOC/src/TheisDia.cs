@@ -637,7 +637,6 @@ namespace MMOC
 		private void open()
 		{
 			ArrayList filedata=new ArrayList();
-			string pp=openFileDialog.FileName;
 			string buffstr;
 			string buffstr1;
 			

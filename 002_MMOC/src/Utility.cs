@@ -171,14 +171,6 @@ namespace MMOC
 
         public static void integerkey(object sender, KeyPressEventArgs e)
         {
-            System.Globalization.NumberFormatInfo numberFormatInfo = System.Globalization.CultureInfo.CurrentCulture.NumberFormat;
-
-            string decimalSeparator = numberFormatInfo.NumberDecimalSeparator;
-            string groupSeparator = numberFormatInfo.NumberGroupSeparator;
-            string negativeSign = numberFormatInfo.NegativeSign;
-
-            string keyInput = e.KeyChar.ToString();
-
             // Only digits and backspace pass, which means negative integers cannot be typed.
             if (Char.IsDigit(e.KeyChar))
             {

@@ -37,7 +37,6 @@ namespace MMOC
 			// Sized by nMaxold on a rectangular grid; on a triangular mesh it holds every element and
 			// every line of a block of the generator's c * r cells.
 			float[,] ranmea=new float[17,MyGrid.isTran ? Math.Max(nMax, ner) : nMaxold];
-            bool[] ran = new bool[17];
             bool[] istart = new bool[17];
             // Slot 16 is the tracer property and is only started when tracing is on. Slots 0 to 15
             // always start.
@@ -48,8 +47,6 @@ namespace MMOC
 			if(ran3.ShowDialog()==DialogResult.OK)
 			{
                 isDirty = true;
-				// tempdir is read but not used in the code shown.
-				string tempdir = System.IO.Directory.GetCurrentDirectory();
 				string mpath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 				// The per-material result files are read from the Vsaft2 folder under the user's
 				// application data.
