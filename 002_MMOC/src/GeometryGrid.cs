@@ -1278,7 +1278,7 @@ namespace MMOC
 					int XXST=(int)(x/Unitxx);
 					if(x/Unitxx-XXST>XXST*1e-4)XXST++;
 					XXST=Getspace(XXST);
-					XST=(float)(XXST*Unitxx);
+					XST=XXST*Unitxx;
 				}
 
                 if (YST == 0)
@@ -1291,7 +1291,7 @@ namespace MMOC
                     int YYST=(int)(y/Unityy);
                     if(y/Unityy-YYST>YYST*1e-4)YYST++;
                     YYST=Getspace(YYST);
-                    YST=(float)(YYST*Unityy);
+                    YST=YYST*Unityy;
                 }
 				
 				Xn=(int)(x/XST);
@@ -1364,7 +1364,7 @@ namespace MMOC
 						bey=(int)(Oy-(gk+80)/2);
 						for(int n=1;n<5;n++)
 						{
-							SolidBrush sb1=new SolidBrush(MyDoc.getColor((int)(MyDoc.layNumber/4*n)));
+							SolidBrush sb1=new SolidBrush(MyDoc.getColor(MyDoc.layNumber/4*n));
 							g1.FillRectangle(sb1,bex,bey+20*(4-n),leftX,20);
 							sb1.Dispose();
 							g1.DrawRectangle(blPen,bex,bey+20*(4-n),leftX,20);

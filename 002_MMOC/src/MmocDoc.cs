@@ -792,7 +792,7 @@ namespace MMOC
             {
                 if (selectedPro == 12)
                 {
-                    int co = (int)m_ele.idm;
+                    int co = m_ele.idm;
                     return getColor(layNumber / 4 * co);
                 }
                 else

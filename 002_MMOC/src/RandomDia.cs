@@ -589,8 +589,8 @@ namespace MMOC
 				int maxn=gg.Count;
 				for(int mn=0;mn<maxn;mn++)
 				{
-					ranClass cran=(ranClass)(gg[mn]);
-					ranClass pran=(ranClass)(oldran[mn]);
+					ranClass cran=gg[mn];
+					ranClass pran=oldran[mn];
 					// A switch between homogeneous and heterogeneous marks all 17 entries as
 					// changed, without comparing individual properties.
 					if(cran.isHomo != pran.isHomo) 

@@ -618,7 +618,7 @@ namespace MMOC
 
 			// The range is 1-based and inclusive. Both ends must lie within the node count, and
 			// the minimum must not exceed the maximum.
-			if((initMinNum.Value<=initMaxNum.Value)&&(initMaxNum.Value<=(decimal)MyGrid.NodeCount))
+			if((initMinNum.Value<=initMaxNum.Value)&&(initMaxNum.Value<=MyGrid.NodeCount))
 			{
 				// Text that is not a number is refused with a message.
 				float val;

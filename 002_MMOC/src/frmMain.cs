@@ -82,7 +82,7 @@ namespace MMOC
             if (rrk != null) rrk.Close();
             // The font size falls as DPI rises: at 96 DPI the ratio is 864/96 = 9 pt, and at 144
             // DPI it is 6 pt.
-            float ratio = (float)864 / (float)iDpi;
+            float ratio = (float)864 / iDpi;
             tabControl.Font = new System.Drawing.Font("Microsoft Sans Serif",
                 ratio, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             MenuItem menufile6;
