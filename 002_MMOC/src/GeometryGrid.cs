@@ -38,8 +38,8 @@ namespace MMOC
         private float myScale = 1;  // 用于放缩的参量
 		private bool showGrid=true;
 
-        private FixedStack docStack = new FixedStack(10);//取消
-        private FixedStack backStack = new FixedStack(10);
+        private FixedStack docStack = new FixedStack(maxStack);//取消
+        private FixedStack backStack = new FixedStack(maxStack);
 
 
 		private int lineSpaceType=2;
@@ -1747,7 +1747,7 @@ namespace MMOC
             else
             {
                 wi = PicWid - 2 * spaX - rightX - leftX;
-                hei = PicHei - 2 * spaY - bottomY - 10;
+                hei = PicHei - 2 * spaY - bottomY - topY;
             }            
 
 			float ra1=wi/x;                    //宽的放大倍数
@@ -1761,7 +1761,7 @@ namespace MMOC
 
 			Ox=(wi-wi2)/2+spaX+leftX;
             if (MyDoc.selectedPro == -1) Oy = (hei2 + hei) / 2f + spaY;
-            else Oy = (hei2 + hei) / 2f + spaY + 10;   //原点所在
+            else Oy = (hei2 + hei) / 2f + spaY + topY;   //原点所在
 		}
 
 		private PointF Transfer(float a,float b)
