@@ -1,10 +1,10 @@
 // Stand-ins for three outside programs the pre-processor starts. The build puts launchers named
 // tecplot.exe, notepad.exe and solver.exe in stubs/bin (on PATH) that run this program with that name first:
 //  tecplot.exe "<data file>" <macro>.mcr - the plotting program (a renderer): prints the title,
-//    variables and zones of the data file and the points it would plot (frmMain.3.cs, TheisDia.cs).
-//  notepad.exe [files] - the text editor: prints the files it is given (frmMain.4.cs gives none).
+//    variables and zones of the data file and the points it would plot (frmMain.Project.cs, TheisDia.cs).
+//  notepad.exe [files] - the text editor: prints the files it is given (frmMain.Materials.cs gives none).
 //  solver.exe, run in the project folder - the flow and transport engine: reads the input deck that
-//    frmMain.2.cs outputData writes and prints what it would solve.
+//    frmMain.Output.cs outputData writes and prints what it would solve.
 using System;
 using System.IO;
 using System.Linq;

@@ -12,7 +12,7 @@ using static MMOC.Tests.Ui;
 
 namespace MMOC.Tests
 {
-    // GeometryGrid and MmocDoc as frmMain drives them: Initialize as frmMain.3.cs:697, then the public members; the actions
+    // GeometryGrid and MmocDoc as frmMain drives them: Initialize as frmMain.Project.cs:697, then the public members; the actions
     // only a click reaches go through the grid's mouse modes (ActStaus), and their dialogs are answered from Application.Idle.
     // Most tests use a 4 x 3 grid of 10 x 5 cells: nodes 1..20 row by row from the bottom left, elements 1..12 likewise.
     public class GeometryGridTests : IDisposable
@@ -45,7 +45,7 @@ namespace MMOC.Tests
             }
             public void Click(float x, float y) => Click(At(x, y));
             public void DoubleClickAt(Point p) { Click(p); OnDoubleClick(EventArgs.Empty); }
-            // (node ID, kobe, kodc) of each boundary node, as the lines of boundary.dat (frmMain.2.cs:1012-1016)
+            // (node ID, kobe, kodc) of each boundary node, as the lines of boundary.dat (frmMain.Output.cs:1012-1016)
             public List<(int, int, int)> BC()
             {
                 var l = new List<(int, int, int)>();
@@ -61,7 +61,7 @@ namespace MMOC.Tests
 
         public void Dispose() { foreach (Form f in forms) f.Dispose(); }
 
-        // openPrj (frmMain.3.cs:697) before openDoc; the per-user Vsaft2 folder is the installer's.
+        // openPrj (frmMain.Project.cs:697) before openDoc; the per-user Vsaft2 folder is the installer's.
         Grid Open()
         {
             Directory.CreateDirectory(Path.Combine(AppData, "Vsaft2"));
@@ -70,7 +70,7 @@ namespace MMOC.Tests
             return g;
         }
 
-        // File>New: Initialize, createGeometry, Init, changeMenu -> changeStatus(false) -> initGeometry (frmMain.3.cs:285).
+        // File>New: Initialize, createGeometry, Init, changeMenu -> changeStatus(false) -> initGeometry (frmMain.Project.cs:285).
         internal Grid NewGrid(int xn = 4, int yn = 3, float xs = 10, float ys = 5)
         {
             Grid g = Open();
@@ -81,7 +81,7 @@ namespace MMOC.Tests
             return g;
         }
 
-        // Accept (button8_Click, frmMain.4.cs:896-909): the whole grid is the domain; changeStatus(true) numbers it (frmMain.3.cs:220).
+        // Accept (button8_Click, frmMain.Materials.cs:896-909): the whole grid is the domain; changeStatus(true) numbers it (frmMain.Project.cs:220).
         static void Accept(Grid g)
         {
             g.isTran = false;
@@ -116,7 +116,7 @@ namespace MMOC.Tests
         public void GridIsResizedAcceptedNumberedAndRinged()
         {
             Grid g = NewGrid();
-            // rowNum/colNum/rowText/colText handlers, frmMain.3.cs:370-422
+            // rowNum/colNum/rowText/colText handlers, frmMain.Project.cs:370-422
             g.ColumnNumber = 5;
             g.RowNumber = 4;
             g.ColumnSpace = 20;
