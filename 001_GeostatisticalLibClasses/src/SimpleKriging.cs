@@ -297,10 +297,10 @@ namespace GeostatisticalLib.Classes
                     msemiVarEmp[i, j] = Utils.GetSemivariance(cpoints[i], cpoints[j]);                            
 
                     if (mdistances[i, j] > maux)
-                        maux = mdistances[i, j]; ;
+                        maux = mdistances[i, j];
 
                     if (msemiVarEmp[i, j] > mauxV)
-                        mauxV = msemiVarEmp[i, j]; ;
+                        mauxV = msemiVarEmp[i, j];
                 }
             }
         }

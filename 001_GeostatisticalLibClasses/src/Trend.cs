@@ -188,7 +188,6 @@ namespace GeostatisticalLib.Classes
             // or height makes the division non-finite.
             double dex = (extent[2] - extent[0]);
             double dey = (extent[3] - extent[1]);
-            double dez = (extentZ[1] - extentZ[0]);
 
             for (int i = 0; i < num; i++)
             {
@@ -213,7 +212,6 @@ namespace GeostatisticalLib.Classes
             // The coefficients are the inverse of the normal matrix times the right-hand side.
             // With fewer distinct points than terms, the matrix has no inverse.
             Matriz inv = mat.Inverse();
-            Matriz ident = mat * inv;
             // Stores the fit in the field that Interpolate reads.
             result = inv * mat2;
 
@@ -234,7 +232,6 @@ namespace GeostatisticalLib.Classes
 
             double dex = (extent[2] - extent[0]);
             double dey = (extent[3] - extent[1]);
-            double dez = (extentZ[1] - extentZ[0]);
 
             // generar la matriz y matriz de vectores
             for (int i = 0; i < num; i++)
@@ -253,7 +250,6 @@ namespace GeostatisticalLib.Classes
             }
 
             Matriz inv = mat.Inverse();
-            Matriz ident = mat * inv;
             result = inv * mat2;
 
         }
@@ -273,7 +269,6 @@ namespace GeostatisticalLib.Classes
 
             double dex = (extent[2] - extent[0]);
             double dey = (extent[3] - extent[1]);
-            double dez = (extentZ[1] - extentZ[0]);
 
             for (int i = 0; i < num; i++)
             {
@@ -291,7 +286,6 @@ namespace GeostatisticalLib.Classes
             }
 
             Matriz inv = mat.Inverse();
-            Matriz ident = mat * inv;
             Matriz result = inv * mat2;
             return result;
         }
@@ -312,7 +306,6 @@ namespace GeostatisticalLib.Classes
 
             double dex = (extent[2] - extent[0]);
             double dey = (extent[3] - extent[1]);
-            double dez = (extentZ[1] - extentZ[0]);
 
             for (int i = 0; i < num; i++)
             {
@@ -331,7 +324,6 @@ namespace GeostatisticalLib.Classes
             }
 
             Matriz inv = mat.Inverse();
-            Matriz ident = mat * inv;
             Matriz result = inv * mat2;
             return result;
         }
@@ -358,15 +350,13 @@ namespace GeostatisticalLib.Classes
             int j = 0;
             double dex = (extent[2] - extent[0]);
             double dey = (extent[3] - extent[1]);
-            double dez = (extentZ[1] - extentZ[0]);
             // Sums coefficient times basis term over the terms in serie. The coordinates must be
             // normalized the same way as during the fit for the coefficients to apply.
             foreach (string val1 in serie)
             {
                 double valB = Oper(val1, (x - extent[0]) / dex, (y - extent[1]) / dey);
-                double res0 = 0; ;
                 // Coefficient j is stored in row j+1 because Matriz is indexed from 1.
-                res0 = result[j + 1, 1].Realnumber;
+                double res0 = result[j + 1, 1].Realnumber;
 
                 res += res0 * valB;
 
