@@ -19,8 +19,8 @@ namespace GeostatisticalLib.Classes
         /// count.
         /// </summary>
         private double[,] mlags;
-        private double maux;
-        private double mauxV;
+        private double maxDistance;
+        private double maxVariance;
         private double lag;
         private double[] vectorG;
         private double[] weights;
@@ -54,12 +54,12 @@ namespace GeostatisticalLib.Classes
 
         public double MaxDistance
         {
-            get { return this.maux; }
+            get { return this.maxDistance; }
         }
 
         public double MaxVariance
         {
-            get { return this.mauxV; }
+            get { return this.maxVariance; }
         }
 
         public double ValueLag
@@ -158,7 +158,7 @@ namespace GeostatisticalLib.Classes
             var np = 30;
             var dist = 0.0;
             var semiv = 0.0;
-            var mx = maux / np;
+            var mx = maxDistance / np;
 
             gdistF = new ArrayList();
             gsemiT = new ArrayList();
@@ -238,7 +238,7 @@ namespace GeostatisticalLib.Classes
             weights = new double[nPn];
             double[,] mdistances = new double[nPn, nPn];
             double[,] msemiVarEmp = new double[nPn, nPn];
-            double[,] mesemiVarTeo = new double[nPn, nPn];
+            double[,] msemiVarTeo = new double[nPn, nPn];
             double[,] inva = new double[nPn, nPn];
 
             CalculateDistancesAround(ref cpointsF, ref mdistances,ref msemiVarEmp);
@@ -246,7 +246,7 @@ namespace GeostatisticalLib.Classes
             // A singular matrix makes inversion throw, which is reported as NaN.
             try
             {
-                GenerateMatrixProximity(nPn, ref mesemiVarTeo, ref inva, ref mdistances);
+                GenerateMatrixProximity(nPn, ref msemiVarTeo, ref inva, ref mdistances);
             }
             catch (Exception)
             { return new double[] { double.NaN, double.NaN }; }
@@ -280,7 +280,8 @@ namespace GeostatisticalLib.Classes
         }
 
         /// <summary>
-        /// Also widens maux and mauxV, so MaxDistance and MaxVariance may grow with each call.
+        /// Also widens maxDistance and maxVariance, so MaxDistance and MaxVariance may grow with
+        /// each call.
         /// </summary>
         private void CalculateDistancesAround(ref List<Kpoint> cpoints, ref double[,] mdistances, 
             ref double[,] msemiVarEmp)
@@ -296,11 +297,11 @@ namespace GeostatisticalLib.Classes
                     
                     msemiVarEmp[i, j] = Utils.GetSemivariance(cpoints[i], cpoints[j]);                            
 
-                    if (mdistances[i, j] > maux)
-                        maux = mdistances[i, j];
+                    if (mdistances[i, j] > maxDistance)
+                        maxDistance = mdistances[i, j];
 
-                    if (msemiVarEmp[i, j] > mauxV)
-                        mauxV = msemiVarEmp[i, j];
+                    if (msemiVarEmp[i, j] > maxVariance)
+                        maxVariance = msemiVarEmp[i, j];
                 }
             }
         }
@@ -321,11 +322,11 @@ namespace GeostatisticalLib.Classes
                     dist = Mdistances(i, j);
                     semiv = MsemiVarEmp(i, j);
 
-                    if (dist > maux)
-                        maux = dist;
+                    if (dist > maxDistance)
+                        maxDistance = dist;
 
-                    if (semiv > mauxV)
-                        mauxV = semiv;
+                    if (semiv > maxVariance)
+                        maxVariance = semiv;
                 }
             }
         }

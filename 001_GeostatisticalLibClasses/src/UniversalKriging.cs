@@ -15,8 +15,8 @@ namespace GeostatisticalLib.Classes
     {
         #region protected Variables
         private double[,] mlags;
-        private double maux;
-        private double mauxV;
+        private double maxDistance;
+        private double maxVariance;
         private double lag;
         private double[] vectorG;
         private double[] weights;
@@ -48,12 +48,12 @@ namespace GeostatisticalLib.Classes
 
         public double MaxDistance
         {
-            get { return this.maux; }
+            get { return this.maxDistance; }
         }
 
         public double MaxVariance
         {
-            get { return this.mauxV; }
+            get { return this.maxVariance; }
         }
 
         public double ValueLag
@@ -154,8 +154,8 @@ namespace GeostatisticalLib.Classes
             var np = 30;
             var dist = 0.0;
             var semiv = 0.0;
-            // With maux 300 the step is 10, giving distances 0, 10, ..., 290.
-            var mx = maux / np;
+            // With maxDistance 300 the step is 10, giving distances 0, 10, ..., 290.
+            var mx = maxDistance / np;
 
             gdistF = new ArrayList();
             gsemiT = new ArrayList();
@@ -237,7 +237,7 @@ namespace GeostatisticalLib.Classes
 
             double[,] mdistances = new double[nPn + 3, nPn + 3];
             double[,] msemiVarEmp = new double[nPn + 3, nPn + 3];
-            double[,] mesemiVarTeo = new double[nPn + 3, nPn + 3];
+            double[,] msemiVarTeo = new double[nPn + 3, nPn + 3];
             double[,] inva = new double[nPn + 3, nPn + 3];
 
             CalculateDistancesAround(ref cpointsF, ref mdistances, ref msemiVarEmp);
@@ -246,7 +246,7 @@ namespace GeostatisticalLib.Classes
             // than passed to the caller.
             try
             {
-                GenerateMatrixProximity(nPn, ref mesemiVarTeo, ref inva, ref mdistances, ref cpointsF);
+                GenerateMatrixProximity(nPn, ref msemiVarTeo, ref inva, ref mdistances, ref cpointsF);
             }
             catch (Exception)
             { return new double[] { double.NaN, double.NaN }; }
@@ -287,8 +287,8 @@ namespace GeostatisticalLib.Classes
         }
 
         /// <summary>
-        /// Besides filling the matrices, this widens maux and mauxV, so MaxDistance and MaxVariance
-        /// can grow after each Interpolate call.
+        /// Besides filling the matrices, this widens maxDistance and maxVariance, so MaxDistance
+        /// and MaxVariance can grow after each Interpolate call.
         /// </summary>
         private void CalculateDistancesAround(ref List<Kpoint> cpoints, ref double[,] mdistances, ref double[,] msemiVarEmp)
         {
@@ -301,11 +301,11 @@ namespace GeostatisticalLib.Classes
 
                     msemiVarEmp[i, j] = Utils.GetSemivariance(cpoints[i], cpoints[j]);
 
-                    if (mdistances[i, j] > maux)
-                        maux = mdistances[i, j];
+                    if (mdistances[i, j] > maxDistance)
+                        maxDistance = mdistances[i, j];
 
-                    if (msemiVarEmp[i, j] > mauxV)
-                        mauxV = msemiVarEmp[i, j];
+                    if (msemiVarEmp[i, j] > maxVariance)
+                        maxVariance = msemiVarEmp[i, j];
                 }
             }
         }
@@ -326,11 +326,11 @@ namespace GeostatisticalLib.Classes
                     dist = Mdistances(i, j);
                     semiv = MsemiVarEmp(i, j);
                     
-                    if (dist > maux)
-                        maux = dist;
+                    if (dist > maxDistance)
+                        maxDistance = dist;
 
-                    if (semiv > mauxV)
-                        mauxV = semiv;
+                    if (semiv > maxVariance)
+                        maxVariance = semiv;
                 }
             }
         }
