@@ -82,8 +82,8 @@ namespace GeostatisticalLib.Classes
                 this.Kpoints.Add(c);
                 quadTree.Insert(klayer.X, klayer.Y, c);
 
-                my += new Stat((double)klayer.Y);
-                mx += new Stat((double)klayer.X);
+                my += new Stat(klayer.Y);
+                mx += new Stat(klayer.X);
                 mz += new Stat(c.W);
             }
 
