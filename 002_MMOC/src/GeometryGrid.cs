@@ -659,7 +659,7 @@ namespace MMOC
 			}
 		}
 
-		public void setMaterial_3(float[,] elementPro,int kk   )//kk表示设置第几个参数
+		public void setMaterialPro(float[,] elementPro,int kk   )//kk表示设置第几个参数
 		{
 			int col=MyDoc.Colcenters().Count;
 			int row=MyDoc.Rowcenters().Count;

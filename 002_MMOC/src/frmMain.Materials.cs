@@ -279,7 +279,7 @@ namespace MMOC
 
 								ranmea[i,j]=p1; 
 							}
-							MyGrid.setMaterial_3(ranmea,i);
+							MyGrid.setMaterialPro(ranmea,i);
 						}
 					}
 				}

@@ -910,7 +910,7 @@ namespace MMOC
                     w.Close();
 
                     for (int i = 0; i < 16; i++)
-                        MyGrid.setMaterial_3(materialp, i);
+                        MyGrid.setMaterialPro(materialp, i);
 
                     if (iCMMC == 2) filename = pgn + "\\Monte_Carlo_Realizations\\k_plot" + (iReals).ToString("D3") + ".dat";
                     else if (iCMMC == 1) filename = pgn + "\\CM_k_plot.dat";
